@@ -1,0 +1,10 @@
+namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
+{
+	public enum SimpleGesture
+	{
+		LeftToRightFling,
+		RightToLeftFling,
+		TopToBottomFling,
+		BottomToTopFling
+	}
+}

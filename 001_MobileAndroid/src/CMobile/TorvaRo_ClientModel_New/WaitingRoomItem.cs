@@ -1,0 +1,9 @@
+namespace VALVIVEX.Norroza.M1.Mobile.ClientModel
+{
+    public class WaitingRoomItem
+    {
+        public WaitingRoomItem()
+        {
+        }
+    }
+}

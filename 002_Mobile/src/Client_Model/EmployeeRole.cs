@@ -1,0 +1,8 @@
+namespace VALVIVEX.Norroza.M1.Mobile.ClientModel
+{
+    public enum EmployeeRole
+    {
+        Other,
+        Physician,
+    }
+}

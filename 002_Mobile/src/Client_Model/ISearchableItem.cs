@@ -1,0 +1,7 @@
+namespace VALVIVEX.Norroza.M1.Mobile.ClientModel
+{
+    public interface ISearchableItem
+    {
+        string SearchableText { get; }
+    }
+}

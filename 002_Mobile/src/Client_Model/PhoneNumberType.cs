@@ -1,0 +1,11 @@
+namespace VALVIVEX.Norroza.M1.Mobile.ClientModel
+{
+    public enum PhoneNumberTyp
+    {
+        Phone = 0,
+        Fax = 1,
+        Cellphone = 2,
+        Modem = 3,
+        Unknown = 4
+    }
+}

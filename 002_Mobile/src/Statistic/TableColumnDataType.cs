@@ -1,0 +1,10 @@
+namespace VALVIVEX.Norroza.M1.Mobile.ClientModel.Statistic
+{
+    public enum TableColumnDataType
+    {
+        Category,
+        Numeric,
+        DateTime,
+        Logarithmic
+    }
+}

@@ -1,0 +1,79 @@
+using Newtonsoft.Json;
+using System.Collections.Generic;
+
+namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
+{
+    public class JsonRequest
+    {
+
+        public const string EXECMODE_GET = "GET";
+        public const string EXECMODE_SET = "SET";
+        public const string EXECMODE_DEL = "DEL";
+
+        public const string PARAM_USERNAME = "Username";
+        public const string PARAM_PASSWROD = "Password";
+        public const string PARAM_DATE_FROM = "Datefrom";
+        public const string PARAM_DATE_TO = "Dateto";
+        public const string PARAM_PRACTICE_ID = "PracticeId";
+        public const string PARAM_PATIENT_ID = "PatientId";
+        public const string PARAM_EMPLOYEE_ID = "EmployeeId";
+        public const string PARAM_WAITINGLIST_ID = "WaitingListId";
+        public const string PARAM_RECALLLIST_ID = "RecallListId";
+        public const string PARAM_APPOINTMENTLIST_ID = "AppointmentListId";
+        public const string PARAM_CONFIGURATION_ID = "ConfigurationId";
+        public const string PARAM_SEARCHTEXT = "SearchText";
+        public const string PARAM_DEVICEID = "DeviceId";
+        public const string PARAM_DEVICENAME = "DeviceName";
+        public const string PARAM_MODULEID = "ModuleId";
+        public const string PARAM_IMPORTANT_DATA = "ImportantData";
+        public const string PARAM_PATIENTFILE = "PATIENTFILE";
+        public const string PARAM_SETTINGS = "Settings";
+        public const string PARAM_TYPES = "Types";
+        public const string PARAM_ATTACHMENTS = "Attachments";
+        public const string PARAM_PATIENTFILEENTRY_ID = "PatientFileEntryId";
+        public const string PARAM_ATTRIBUTES = "Attributes";
+
+        public string Method { get; set; }
+
+        public string Execmode { get; set; }
+
+        public Dictionary<string, object> PARAMETER { get; private set; }
+
+        public string ToJSONString()
+        {
+            return JsonConvert.SerializeObject(this);
+        }
+
+        public JsonRequest()
+        {
+            PARAMETER = new Dictionary<string, object>();
+        }
+
+        public JsonRequest(string execmode, string method)
+            : this()
+        {
+            Execmode = execmode;
+            Method = method;
+        }
+
+        public void ClearParameterValues()
+        {
+            foreach (var param in PARAMETER)
+            {
+                PARAMETER[param.Key] = null;
+            }
+        }
+
+        public JsonRequest Copy()
+        {
+            var request = new JsonRequest(); 
+            request.Method = this.Method;
+            request.Execmode = this.Execmode;
+            foreach (var p in this.PARAMETER)
+            {
+                request.PARAMETER.Add(p.Key, p.Value);
+            }
+            return request; 
+        }
+    }
+}

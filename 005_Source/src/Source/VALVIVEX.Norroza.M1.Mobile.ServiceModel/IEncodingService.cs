@@ -1,0 +1,7 @@
+namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel
+{
+    public interface IGeocodingService
+    {
+        IEncodingResult Encode(string address);
+    }
+}

@@ -1,0 +1,9 @@
+namespace EServiceProxy
+{
+	public enum AttachmentLoadBehavior
+	{
+		None,
+		Headers,
+		Full
+	}
+}
