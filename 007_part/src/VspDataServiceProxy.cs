@@ -56,18 +56,18 @@ namespace VspDataServiceProxy
             catch (AggregateException ex)
             {
                 var exceptionResponse = new JObject();
-                exceptionResponse.Add(new JProperty("Failed", true));
+                exceptionResponse.Add(new JProperty("IsFaulted", true));
                 exceptionResponse.Add(new JProperty("Error", ex.InnerException.Message));
-                exceptionResponse.Add(new JProperty("Data", null));
+                exceptionResponse.Add(new JProperty("DATA", null));
                 exceptionResponse.Add(new JProperty("DataType", null));
                 return exceptionResponse;
             }
             catch (Exception ex)
             {
                 var exceptionResponse = new JObject();
-                exceptionResponse.Add(new JProperty("Failed", true));
+                exceptionResponse.Add(new JProperty("IsFaulted", true));
                 exceptionResponse.Add(new JProperty("Error", ex.Message));
-                exceptionResponse.Add(new JProperty("Data", null));
+                exceptionResponse.Add(new JProperty("DATA", null));
                 exceptionResponse.Add(new JProperty("DataType", null));
                 return exceptionResponse;
             }
@@ -75,9 +75,9 @@ namespace VspDataServiceProxy
             if (t.IsFaulted)
             {
                 var exceptionResponse = new JObject();
-                exceptionResponse.Add(new JProperty("Failed", true));
+                exceptionResponse.Add(new JProperty("IsFaulted", true));
                 exceptionResponse.Add(new JProperty("Error", ((Exception)(t.Exception)).Message.ToString()));
-                exceptionResponse.Add(new JProperty("Data", null));
+                exceptionResponse.Add(new JProperty("DATA", null));
                 exceptionResponse.Add(new JProperty("DataType", null));
                 return exceptionResponse;
             }
@@ -92,11 +92,15 @@ namespace VspDataServiceProxy
 
                     resultJson = new JObject();
 
-                    resultJson.Add(new JProperty("Failed", false));
+                    resultJson.Add(new JProperty("IsFaulted", false));
                     resultJson.Add(new JProperty("Error", null));
-                    resultJson.Add(new JProperty("Data", responseDataString));
+                    resultJson.Add(new JProperty("DATA", responseDataString));
                     resultJson.Add(new JProperty("DataType", typeof(XDocument).ToString()));
                 }
+            }
+            else
+            {
+                resultJson = new JObject(new JProperty("IsFaulted", true), new JProperty("Error", resp.StatusCode.ToString()), new JProperty("DATA", null), new JProperty("DataType", null));
             }
 
             return resultJson;

@@ -4,6 +4,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel
     {
         Patients = 0x5c,
         Documentation = 0x61,
-        Statistic = 0x00
+        Statistic = 0x00,
+        Unknown = 0xff
     }
 }

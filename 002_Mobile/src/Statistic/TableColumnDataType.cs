@@ -5,6 +5,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel.Statistic
         Category,
         Numeric,
         DateTime,
-        Logarithmic
+        Logarithmic,
+        Text
     }
 }

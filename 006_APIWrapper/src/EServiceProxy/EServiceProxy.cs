@@ -525,14 +525,14 @@ namespace EServiceProxy
 
             request.PARAMETER["ImportantData"] = options.HasFlag(PatientFileOptions.ImportantData);
 
-            if (options.HasFlag(PatientFileOptions.AttachmentsFull))
+            if (options.HasFlag(PatientFileOptions.AttachmentsComplete))
                 request.PARAMETER["Attachments"] = AttachmentLoadBehavior.Full.ToString();
-            else if (options.HasFlag(PatientFileOptions.AttachmentsHeaders))
+            else if (options.HasFlag(PatientFileOptions.AttachmentHeaders))
                 request.PARAMETER["Attachments"] = AttachmentLoadBehavior.Headers.ToString();
             else
                 request.PARAMETER["Attachments"] = AttachmentLoadBehavior.None.ToString();
 
-            if (options.HasFlag(PatientFileOptions.EntryAttributes))
+            if (options.HasFlag(PatientFileOptions.Attributes))
                 request.PARAMETER["Attributes"] = true;
             else
                 request.PARAMETER["Attributes"] = false;
@@ -568,14 +568,14 @@ namespace EServiceProxy
 
             request.PARAMETER["ImportantData"] = options.HasFlag(PatientFileOptions.ImportantData);
 
-            if (options.HasFlag(PatientFileOptions.AttachmentsFull))
+            if (options.HasFlag(PatientFileOptions.AttachmentsComplete))
                 request.PARAMETER["Attachments"] = AttachmentLoadBehavior.Full.ToString();
-            else if (options.HasFlag(PatientFileOptions.AttachmentsHeaders))
+            else if (options.HasFlag(PatientFileOptions.AttachmentHeaders))
                 request.PARAMETER["Attachments"] = AttachmentLoadBehavior.Headers.ToString();
             else
                 request.PARAMETER["Attachments"] = AttachmentLoadBehavior.None.ToString();
 
-            if (options.HasFlag(PatientFileOptions.EntryAttributes))
+            if (options.HasFlag(PatientFileOptions.Attributes))
                 request.PARAMETER["Attributes"] = true;
             else
                 request.PARAMETER["Attributes"] = false;
@@ -843,8 +843,8 @@ namespace EServiceProxy
             base.SetCredentialParameters(request, credentials);
             request.PARAMETER["EmployeeId"] = employeeId;
             request.PARAMETER["PracticeId"] = practiceId;
-            request.PARAMETER["Datefrom"] = from;
-            request.PARAMETER["Dateto"] = to;
+            request.PARAMETER["Datefrom"] = from == null ? null : FormatDate(Time.ConvertTime(from.Value, connection.ServerTimeZone, connection.OutgoingDateTimeHandling));
+            request.PARAMETER["Dateto"] = to == null ? null : FormatDate(Time.ConvertTime(to.Value, connection.ServerTimeZone, connection.OutgoingDateTimeHandling));
             return Converter.JsonToEmployeeRelationsResponse(connection.SendCommand(request.ToJSONString()), connection.ServerTimeZone);
         }
 

@@ -10,7 +10,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel.Annotations
 
         public string Text { get; set; }
 
-        public ChangelogAttribute(int apiLevel, string text)
+        public ChangelogAttribute(int apiLevel, string text = null)
         {
             this.Level = (ApiLevel)apiLevel;
             this.Text = text;

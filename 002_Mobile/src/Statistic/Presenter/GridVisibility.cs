@@ -3,6 +3,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel.Statistic.Presenter
     public enum GridVisibility
     {
         Full,
-        None
+        None,
+        Horizontal
     }
 }

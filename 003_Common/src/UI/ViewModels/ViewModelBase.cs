@@ -220,16 +220,18 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
         /// <returns></returns>
         public virtual bool ValidateTask<T>(Task<T> task, bool throwEvent = true) where T : IResponse
         {
-            if (task.IsFaulted == true && throwEvent == true)
+            if (task.IsFaulted == true)
             {
-                OnTaskError(task);
+                if (throwEvent == true)
+                    OnTaskError(task);
                 return false;
             }
 
             // Check the response for ErrorCodes
-            if (task.Result.ResponseInfo.Failed && throwEvent == true)
+            if (task.Result.ResponseInfo.Failed)
             {
-                OnResponseTaskError(task, task.Result);
+                if (throwEvent == true)
+                    OnResponseTaskError(task, task.Result);
                 return false;
             }
 

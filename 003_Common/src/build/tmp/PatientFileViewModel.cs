@@ -225,14 +225,14 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
                                 PatientFileEntries = new PatientFileEntry[0];
                             }
 
-                            OnPatientFileLoadingCompleted(failed, task.Result);
+                            OnPatientFileLoadingCompleted(failed, task.IsFaulted ? null : task.Result);
                         });
             }
             else
             {
                 // Exit with error in case the patient ID is NULL or PracticeID is 0
                 PatientFileEntries = new PatientFileEntry[0];
-                OnPatientFileLoadingCompleted(false, new Response());
+                OnPatientFileLoadingCompleted(true, new Response());
             }
         }
 
@@ -255,7 +255,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
             if (SelectedEntry.Attributes.Deletable == false)
             {
                 var response = new Response();
-                response.ResponseInfo.ErrorCode = ErrorCode.ErrorNotAuthorized;
+                response.ResponseInfo.ErrorCode = ErrorCode.E403_Forbidden;
                 OnPatientFileEntryDeleteCompleted(true, response, SelectedEntry.Id);
                 return;
             }
@@ -276,7 +276,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
                                         PatientFileEntries = PatientFileEntries.Where(x => x.Id != entryID);
                                     }
 
-                                    OnPatientFileEntryDeleteCompleted(failed, task.Result, entryID);
+                                    OnPatientFileEntryDeleteCompleted(failed, task.IsFaulted ? null : task.Result, entryID);
                                 }, SelectedEntry.Id);
         }
 

@@ -25,7 +25,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel
         {
             if (jobject == null)
             {
-                new ArgumentNullException("jobject");
+                throw new ArgumentNullException("jobject");
             }
         }//end CheckJsonParameters
 

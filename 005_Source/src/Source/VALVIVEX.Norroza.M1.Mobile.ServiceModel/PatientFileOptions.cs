@@ -53,5 +53,23 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel
         /// </summary>
 
         Attributes = 0x08,
+
+        /// <summary>
+        /// Transmit the patient-file entries themselves (not only the important data).
+        /// </summary>
+
+        PatientFileEntries = 0x10,
+
+        /// <summary>
+        /// Transmit the real names of authors and physicians.
+        /// </summary>
+
+        IncludeRealNames = 0x20,
+
+        /// <summary>
+        /// Transmit deleted entries as well.
+        /// </summary>
+
+        IncludeDeleted = 0x40,
     }
 }

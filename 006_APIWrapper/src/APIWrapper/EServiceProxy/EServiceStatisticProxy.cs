@@ -89,7 +89,7 @@ namespace EServiceProxy
 
         [RequestMethod(HttpRequestMethod.GET, "StatisticData")]
         [Changelog(1)]
-        [RequestReturnValue(1, "STATISTICS", typeof(VALVIVEX.Norroza.M1.Mobile.ClientModel.Statistic.StatisticData))]
+        [RequestReturnValue(1, "STATISTICDATA", typeof(VALVIVEX.Norroza.M1.Mobile.ClientModel.Statistic.StatisticData))]
         [RequestParameter(1, "Username", typeof(string), Required.Always)]
         [RequestParameter(1, "Password", typeof(string), Required.Always)]
         [RequestParameter(1, "DeviceId", typeof(string), Required.Always)]

@@ -19,7 +19,7 @@ namespace EServiceProxy
 			var response = new ActivateResponse();
 
 			response.SupportedApis = new ApiInfo[] { new ApiInfo("StatisticAPI", 1) };
-			response.Activations.Add(new Activation(ApplicationModule.CALENDAR, ActivationState.APPROVED));
+			response.Activations.Add(new Activation(ApplicationModule.Statistic, ActivationState.Activated));
 
 			return response;
 		}
@@ -192,7 +192,7 @@ namespace EServiceProxy
 			return presenter;
 		}
 
-		private static JObject CreateChartPresenter(String presenterId, ChartPresenterType type, String[] colorPalette, bool xVisible, bool yVisible, GridVisibility gridVisibility, AspectRatio ratio = AspectRatio.ORIGINAL, int? portraitColumn = null, int? portraitRow = null)
+		private static JObject CreateChartPresenter(String presenterId, ChartPresenterType type, String[] colorPalette, bool xVisible, bool yVisible, GridVisibility gridVisibility, AspectRatio ratio = AspectRatio.Auto, int? portraitColumn = null, int? portraitRow = null)
 		{
 			var presenter = CreateChartPresenter(presenterId, type, colorPalette, portraitColumn, portraitRow);
 
@@ -219,7 +219,7 @@ namespace EServiceProxy
 				CreateStatisticInfo("4", "Medikamente")
 			);
 
-			var json = CreateResponse(ErrorCode.OK, "STATISTICS", statisticInfos);
+			var json = CreateResponse(ErrorCode.E200_OK, "STATISTICS", statisticInfos);
 
 			return StatisticConverter.JsonToStatisticInfoResponse(json, TimeZoneInfo.Local);
 		}
@@ -231,18 +231,19 @@ namespace EServiceProxy
 			switch (settings.Id)
 			{
 				case "1":
-					json = CreateResponse(ErrorCode.OK, "STATISTICDATA", CreatePatientStatistic(settings.Id));
+					json = CreateResponse(ErrorCode.E200_OK, "STATISTICDATA", CreatePatientStatistic(settings.Id));
 					break;
 				case "2":
-					json = CreateResponse(ErrorCode.OK, "STATISTICDATA", CreateMedikationStatistic(settings.Id));
+					json = CreateResponse(ErrorCode.E200_OK, "STATISTICDATA", CreateMedikationStatistic(settings.Id));
 					break;
 				case "3":
-					json = CreateResponse(ErrorCode.OK, "STATISTICDATA", CreateMedikationGraphicStatistic(settings.Id));
+					json = CreateResponse(ErrorCode.E200_OK, "STATISTICDATA", CreateMedikationGraphicStatistic(settings.Id));
 					break;
 				case "4":
-					json = CreateResponse(ErrorCode.OK, "STATISTICDATA", CreatePrescriptionStatistic(settings.Id));
+					json = CreateResponse(ErrorCode.E200_OK, "STATISTICDATA", CreatePrescriptionStatistic(settings.Id));
 					break;
 				default:
+					json = CreateResponse(ErrorCode.E404_Not_Found);
 					break;
 			}
 
@@ -263,21 +264,21 @@ namespace EServiceProxy
 			rows.Add(CreateTableRow("Omep 10mg KMR 15 St", "2", "12.01", "24.02"));
 			rows.Add(CreateTableRow("Voriconazol 1A Pharma 50mg FTA N1 30 St", "1", "346.03", "346.03"));
 
-			tables.Add(CreateTable("table", TableColumnDataType.String, columns, rows));
+			tables.Add(CreateTable("table", TableColumnDataType.Text, columns, rows));
 
 			columns = CreateTableColumns("", "");
 
 			rows = new JArray();
 			rows.Add(CreateTableRow("Gesamt", "424.75"));
 
-			tables.Add(CreateTable("table2", TableColumnDataType.String, columns, rows));
+			tables.Add(CreateTable("table2", TableColumnDataType.Text, columns, rows));
 
 			columns = CreateTableColumns("", "");
 
 			rows = new JArray();
 			rows.Add(CreateTableRow("Aufwand pro Patient", "141.58"));
 
-			tables.Add(CreateTable("table3", TableColumnDataType.String, columns, rows));
+			tables.Add(CreateTable("table3", TableColumnDataType.Text, columns, rows));
 
 
 			statistic["TABLES"] = tables;
@@ -302,7 +303,7 @@ namespace EServiceProxy
 			var tablePresenters = new JArray();
 			var chartPresenters = new JArray();
 			tablePresenters.Add(CreateTablePresenter("table", new String[] { "#42a5f5" }, 0, 0, 0, 0));
-			chartPresenters.Add(CreateChartPresenter("chart", ChartPresenterType.COLUMN_CHART
+			chartPresenters.Add(CreateChartPresenter("chart", ChartPresenterType.Column
 				, new String[] { "#42a5f5", "#8bc34a", "#f44336" }
 				, 0, 1, 1, 0));
 
@@ -321,14 +322,14 @@ namespace EServiceProxy
 			rows.Add(CreateTableRow("53 BG Patienten"));
 			rows.Add(CreateTableRow("22 HzV Patienten"));
 
-			tables.Add(CreateTable("Patienten", "table", TableColumnDataType.String, columns, rows));
+			tables.Add(CreateTable("Patienten", "table", TableColumnDataType.Text, columns, rows));
 
 			columns = CreateTableColumns("Kasse", "BG", "HzV");
 
 			rows = new JArray();
 			rows.Add(CreateTableRow("125", "53", "22"));
 
-			tables.Add(CreateTable("chart", TableColumnDataType.String, columns, rows));
+			tables.Add(CreateTable("chart", TableColumnDataType.Text, columns, rows));
 
 			statistic["TABLES"] = tables;
 
@@ -356,14 +357,14 @@ namespace EServiceProxy
 			rows.Add(CreateTableRow("BTM Verordnungen (53)"));
 			rows.Add(CreateTableRow("Sprechstundenbedarfsverordnungen (15)"));
 
-			tables.Add(CreateTable("table", TableColumnDataType.String, columns, rows));
+			tables.Add(CreateTable("table", TableColumnDataType.Text, columns, rows));
 
 			columns = CreateTableColumns("Teuerstes Medikament");
 
 			rows = new JArray();
 			rows.Add(CreateTableRow("Parkemed 500"));
 
-			tables.Add(CreateTable("table", TableColumnDataType.String, columns, rows));
+			tables.Add(CreateTable("table", TableColumnDataType.Text, columns, rows));
 
 			columns = CreateTableColumns("Top 10 Verordnungen");
 
@@ -379,7 +380,7 @@ namespace EServiceProxy
 			rows.Add(CreateTableRow("9. Simvastatin (7)"));
 			rows.Add(CreateTableRow("10. Voltaren 25 (3)"));
 
-			tables.Add(CreateTable("table", TableColumnDataType.String, columns, rows));
+			tables.Add(CreateTable("table", TableColumnDataType.Text, columns, rows));
 
 			statistic["TABLES"] = tables;
 
@@ -395,10 +396,10 @@ namespace EServiceProxy
 
 			var chartColors = new String[] { "#42a5f5", "#8bc34a", "#f44336" };
 
-			chartPresenters.Add(CreateChartPresenter("stackedChart", ChartPresenterType.STACKED_COLUMN_BAR_CHART
-				, chartColors, false, false, GridVisibility.BOTH, AspectRatio.QUADRATIC, 0, 0));
-			chartPresenters.Add(CreateChartPresenter("columnChart", ChartPresenterType.COLUMN_BAR_CHART
-				, chartColors, true, true, GridVisibility.HORIZONTAL, AspectRatio.CURVED, 1, 0));
+			chartPresenters.Add(CreateChartPresenter("stackedChart", ChartPresenterType.StackedColumn
+				, chartColors, false, false, GridVisibility.Full, AspectRatio.AR_1_1, 0, 0));
+			chartPresenters.Add(CreateChartPresenter("columnChart", ChartPresenterType.Column
+				, chartColors, true, true, GridVisibility.Horizontal, AspectRatio.Curved, 1, 0));
 			presenters.Add(CreateTablePresenter("table"
 				, chartColors, 1, 0));
 
@@ -416,14 +417,14 @@ namespace EServiceProxy
 			rows.Add(CreateTableRowWithHeader("BTM", "53"));
 			rows.Add(CreateTableRowWithHeader("SBV", "15"));
 
-			tables.Add(CreateTable("stackedChart", TableColumnDataType.String, columns, rows));
+			tables.Add(CreateTable("stackedChart", TableColumnDataType.Text, columns, rows));
 
 			columns = CreateTableColumns("Teuerstes Medikament");
 
 			rows = new JArray();
 			rows.Add(CreateTableRow("Parkemed 500"));
 
-			tables.Add(CreateTable("table", TableColumnDataType.String, columns, rows));
+			tables.Add(CreateTable("table", TableColumnDataType.Text, columns, rows));
 
 			columns = CreateTableColumns("Aspirin C", "Parkemed", "Levothyroxin-Natrium",
 				"Metoprolol", "Diclofenac", "Metamizol", "Omeprazol", "Pantoprazol", "Simvastatin", "Voltaren 25");
@@ -432,7 +433,7 @@ namespace EServiceProxy
 			rows.Add(CreateTableRow("63", "42", "30",
 				"16", "12", "9", "8", "8", "7", "3"));
 
-			tables.Add(CreateTable("columnChart", TableColumnDataType.String, columns, rows));
+			tables.Add(CreateTable("columnChart", TableColumnDataType.Text, columns, rows));
 
 			statistic["TABLES"] = tables;
 

@@ -1,4 +1,3 @@
-using VALVIVEX.Norroza.M1.Mobile.ClientModel.Converts;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

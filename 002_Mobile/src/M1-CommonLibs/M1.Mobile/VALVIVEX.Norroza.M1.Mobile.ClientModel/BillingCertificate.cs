@@ -42,7 +42,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel
        /// the type of the billing certificate
        /// </summary>
        [JsonProperty(PropertyName = JsonPropertyName.BILLING_CERTIFICATE_TYPE, Required = Required.Always)]
-       [ElementDocumentation("The type of certificate", Remarks = "Possible values are:\n\"0\" for " + nameof(BillingCertificateType.Unknown) + "\n\"1\" for " + nameof(BillingCertificateType.Emergency) + " (" + BillingCertificateType.Emergency_DE + ")\n\"2\" for " + nameof(BillingCertificateType.LiabilityInsuranceAssociation) + " (" + BillingCertificateType.LiabilityInsuranceAssociation_DE + ")\n\"3\" for " + nameof(BillingCertificateType.Original) + " (" + BillingCertificateType.Original_DE + ")\n\"4\" for " + nameof(BillingCertificateType.AttendingDoctor) + " (" + BillingCertificateType.AttendingDoctor_DE + ")\n\"5\" for " + nameof(BillingCertificateType.DirectBilling) + " (" + BillingCertificateType.DirectBilling_DE + ")\n\"6\" for " + nameof(BillingCertificateType.Internal) + " (" + BillingCertificateType.Internal_DE + ")\n\"7\" for " + nameof(BillingCertificateType.Private) + " (" + BillingCertificateType.Private_DE + ")\n\"8\" for " + nameof(BillingCertificateType.Referral) + " (" + BillingCertificateType.Referral_DE+ ")\n\"9\" for " + nameof(BillingCertificateType.MissingCertificateLegitimation) + " (" + BillingCertificateType.MissingCertificateLegitimation_DE + ")")]
+       [ElementDocumentation("The type of certificate", Remarks = CommonDoc.REMARKS_BILLING_CERTIFICATE_TYPE_PARSER)]
        [Changelog(1)]
        public BillingCertificateType BillingCertificateType { get; set; }
    }

@@ -283,7 +283,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Formatting
                     break;
 
                 default:
-                    sTemplate += "{" + index + ":g}";
+                    sTemplate += "{" + ++index + ":g}";
                     aArgs[index] = dateTime;
                     break;
             }
@@ -663,7 +663,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Formatting
                 startTemplate = string.Format(Resources.MedicationStarted + ": {0:d}", start);
             }
 
-            return string.Join(", ", drug, endTemplate, startTemplate);
+            return string.Join(", ", new string[] { drug, endTemplate, startTemplate }.Where(x => !string.IsNullOrWhiteSpace(x)));
         }
 
         public static string FormatBillingCertificates(IEnumerable<BillingCertificate> certificates)
@@ -672,7 +672,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Formatting
             Dictionary<int, List<BillingCertificate>> quarters = new Dictionary<int, List<BillingCertificate>>();
             foreach (BillingCertificate c in certificates.Where(x => x.ValidFrom.HasValue))
             {
-                int quarter = Tools.Globalization.GetQuarterOfYear(c.ValidFrom.Value);
+                int quarter = c.ValidFrom.Value.Year * 10 + Tools.Globalization.GetQuarterOfYear(c.ValidFrom.Value);
                 if (!quarters.ContainsKey(quarter))
                 {
                     quarters.Add(quarter, new List<BillingCertificate>());
@@ -683,7 +683,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Formatting
 
             foreach (var kvp in quarters.OrderBy(x => x.Key))
             {
-                string quarterDescription = string.Format("Q{0}", kvp.Key);
+                string quarterDescription = string.Format("Q{0}/{1}", kvp.Key % 10, kvp.Key / 10);
                 var codes = kvp.Value.GroupBy(x => x.Code).Select(group =>
                     {
                         int count = group.Count();

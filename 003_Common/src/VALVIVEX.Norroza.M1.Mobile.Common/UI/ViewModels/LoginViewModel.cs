@@ -243,8 +243,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
             Task<ActivateResponse> task = Task.Factory.StartNew<ActivateResponse>(() =>
             {
                 return this.DataService.Activate(this.ServiceConnection, this.DeviceId, this.DeviceName,
-                    new string[]{this.Context.GetModuleId(ApplicationModule.ViewPatient),
-                                      this.Context.GetModuleId(ApplicationModule.ViewPatientFile)});
+                    new string[]{this.Context.GetModuleId(ApplicationModule.Patients),
+                                      this.Context.GetModuleId(ApplicationModule.Documentation)});
             });
 
             task.ContinueWith((t) =>
@@ -263,7 +263,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
                     }
 
                     var compare = this.DataService.CompareServerApi(t.Result.SupportedApis);
-                    if (compare != ApiCompareResult.NoIssues)
+                    if (compare != ApiCompareResult.Equal)
                         this.OnPatientApiCompatibilityIssue(compare);
                 }
 

@@ -102,7 +102,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                 }
                 else
                 {
-                    result = result.Value;
+                    result = boolResult;
                 }
             }
             return result;
@@ -129,11 +129,11 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                 }
                 else if (string.Compare(value, "X", StringComparison.OrdinalIgnoreCase) == 0)
                 {
-                    result = Sex.Transgender;
+                    result = Sex.Undetermined;
                 }
                 else if (string.Compare(value, "D", StringComparison.OrdinalIgnoreCase) == 0)
                 {
-                    result = Sex.Diverse;
+                    result = Sex.Divers;
                 }
             }
             return result;
@@ -299,7 +299,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                 {
                     data = result as JObject;
                 }
-                if (data == null)
+                if (result == null || result.Type == JTokenType.Null)
                 {
                     response.ResponseInfo.Data = null;
                 }
@@ -829,7 +829,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
             }
             else if (string.Compare(tempStr, "c", StringComparison.OrdinalIgnoreCase) == 0)
             {
-                result.Type = PhoneNumberTyp.Carphone;
+                result.Type = PhoneNumberTyp.Cellphone;
             }
             else if (string.Compare(tempStr, "m", StringComparison.OrdinalIgnoreCase) == 0)
             {
@@ -1471,11 +1471,11 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
             switch (state)
             {
                 case 0:
-                    return ActivationState.NotActivated;
+                    return ActivationState.NoLicense;
                 case 1:
                     return ActivationState.Activated;
                 case 2:
-                    return ActivationState.Disabled;
+                    return ActivationState.LicenseExpired;
                 default:
                     return ActivationState.Unknown;
 

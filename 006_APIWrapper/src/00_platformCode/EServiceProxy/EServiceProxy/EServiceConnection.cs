@@ -520,7 +520,7 @@ namespace EServiceProxy
 			{
 				JValue dataValue = token as JValue;
 				if (dataValue == null)
-					return CreateFailedResponse(ErrorCode.Internal_Error, "The returned data has an invalid format!");
+					return CreateFailedResponse(ErrorCode.E500_Internal_Server_Error, "The returned data has an invalid format!");
 
 				byte[] contentEncrypted = System.Convert.FromBase64String(dataValue.Value.ToString());
 				try
@@ -530,7 +530,7 @@ namespace EServiceProxy
 				}
 				catch (System.Exception exc)
 				{
-					eServiceResponse = CreateFailedResponse(ErrorCode.Internal_Error, "The returned data has an invalid format! " + exc.Message);
+					eServiceResponse = CreateFailedResponse(ErrorCode.E500_Internal_Server_Error, "The returned data has an invalid format! " + exc.Message);
 				}
 			}
 
@@ -542,7 +542,7 @@ namespace EServiceProxy
 
 		public JObject CreateFailedResponse(ErrorCode errorCode, string internalMessage, string userMessage = null)
 		{
-			if ((int)errorCode < 200 || (int)errorCode < 300)
+			if ((int)errorCode >= 200 && (int)errorCode < 300)
 				throw new ArgumentException("ErrorCodes with a value of 2xx are not a fail!");
 			var jo = new JObject();
 			jo.Add(new JProperty("Data", null));

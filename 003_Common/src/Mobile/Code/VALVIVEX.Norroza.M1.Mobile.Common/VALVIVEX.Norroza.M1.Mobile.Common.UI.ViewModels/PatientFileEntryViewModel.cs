@@ -194,7 +194,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
                     }
                     else
                     {
-                        CurrentEntry.MedicalSpecialityId = 0;
+                        CurrentEntry.MedicalSpecialityId = null;
                         CurrentEntry.MedicalSpeciality = null;
                     }
                     PersistRequired = true;
@@ -372,7 +372,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
                     RelatedPhysicians.Where(x => x.Id == CurrentEntry.PhysicianId)
                         .FirstOrDefault();
             }
-            else
+            else if (RelatedPhysicians != null)
             {
                 selectedItem =
                     RelatedPhysicians.Where(x => x.Id == Context.UserInfo.Id)
@@ -413,7 +413,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
                             RelatedPhysicians = task.Result.EmployeeRelations;
                             SetRelatedPhysicianFromEntry();
                         }
-                        OnLoadRelatedPhysiciansCompleted(failed, task.Result);
+                        OnLoadRelatedPhysiciansCompleted(failed, task.IsFaulted ? null : task.Result);
                     }
                 );
         }
@@ -447,7 +447,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
                             BillingCertificates = task.Result.BillingCertificates;
                             SetBillingCertificateFromEntry();
                         }
-                        OnLoadBillingCertificatesCompleted(failed, task.Result);
+                        OnLoadBillingCertificatesCompleted(failed, task.IsFaulted ? null : task.Result);
                     }
                 );
         }
@@ -466,7 +466,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
                 
             }
         }
-        public BoolFlag SuspendPersistRequiredEvent { get { return _suspendPersistRequiredEvent; } }
+        public ref BoolFlag SuspendPersistRequiredEvent { get { return ref _suspendPersistRequiredEvent; } }
         
         public bool TextModulesEnabled
         {
@@ -484,7 +484,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
             {
                 return;
             }
-            if(Context.GetActivationState(ApplicationModule.PatientDocumentationEntry) != ActivationState.Activated)
+            if(Context.GetActivationState(ApplicationModule.Documentation) != ActivationState.Activated)
             {
                 OnError(new SecurityException("You do not possess the required license to use this functionality!"));
                 return;

@@ -336,11 +336,11 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                         presenter.LandscapeColumn = token.Value<int?>("L_COLUMN");
                         presenter.LandscapeRow = token.Value<int?>("L_ROW");
 
-                        ChartPresenterType ppE = ChartPresenterType.LineChart;
+                        ChartPresenterType ppE = ChartPresenterType.Line;
                         if (Enum.TryParse(token.Value<string>("TYPE"), out ppE))
                             presenter.PresenterType = ppE; 
                         else
-                            presenter.PresenterType = ChartPresenterType.LineChart;
+                            presenter.PresenterType = ChartPresenterType.Line;
 
                         presenter.ShowXAxis = Converter.ParseBool(token.Value<string>("SHOW_XAXIS"), true);
                         presenter.ShowYAxis = Converter.ParseBool(token.Value<string>("SHOW_YAXIS"), true);
