@@ -198,7 +198,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
                                                               (long)patId,
                                                               From,
                                                               To,
-                                                              PatientFileOptions.IncludeRealNames | PatientFileOptions.IncludeDeleted),
+                                                              PatientFileOptions.IncludeRealNames | PatientFileOptions.IncludeDeleted | PatientFileOptions.Attributes),
                         patientId.Value)
                     .ContinueWith(task =>
                         {
