@@ -16,7 +16,6 @@ using VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools;
 using VALVIVEX.Norroza.M1.Mobile.Common;
 using VALVIVEX.Norroza.M1.Mobile.Common.ExtensionMethods;
 using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Helper;
-using VALVIVEX.Norroza.M1.Mobile.App.Permissions;
 using Android.Support.V7.Widget;
 using Android.Graphics;
 using Android.Graphics.Drawables;
@@ -391,7 +390,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
         void ShowFAB()
         {
-            if (GlobalContext.CurrentContext.GetActivationState(ApplicationModule.PatientFile) != ActivationState.NotActivated)
+            if (GlobalContext.CurrentContext.GetActivationState(ApplicationModule.Documentation) != ActivationState.NoLicense)
             {
                 return;
             }
@@ -411,7 +410,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
         void ShowFAB2()
         {
-            if (GlobalContext.CurrentContext.GetActivationState(ApplicationModule.PatientFile) != ActivationState.NotActivated)
+            if (GlobalContext.CurrentContext.GetActivationState(ApplicationModule.Documentation) != ActivationState.NoLicense)
             {
                 return;
             }
@@ -581,7 +580,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                 var address = ViewModel.Patient.Addresses.FirstOrDefault();
                 if (address != null)
                 {
-                    DeviceHelper.ShowLocation(Activity, Formatter.FormatAddress(AddressFormat.Default, address.Street, address.City, address.ZipCode, address.Country, address.POBox, address.Number));
+                    DeviceHelper.ShowLocation(Activity, Formatter.FormatAddress(AddressFormat.Standard, address.Street, address.City, address.ZipCode, address.Country, address.POBox, address.Number));
                 }
             }
         }
@@ -670,7 +669,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                 case Sex.Male:
                     text = Resources.GetString(Resource.String.sexMale);
                     break;
-                case Sex.Other:
+                case Sex.Undetermined:
                     text = Resources.GetString(Resource.String.sexOther);
                     break;
                 case Sex.Divers:
@@ -888,7 +887,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
                                     foreach (var phoneNumber in patient.PhoneNumbers)
                                     {
-                                        var phoneText = string.Format("{0}", Formatter.FormatPhoneNumber(PhoneNumberFormat.Default, phoneNumber.Code, phoneNumber.AreaCode, phoneNumber.CountryCode));
+                                        var phoneText = string.Format("{0}", Formatter.FormatPhoneNumber(PhoneNumberFormat.Standard, phoneNumber.Code, phoneNumber.AreaCode, phoneNumber.CountryCode));
                                         if (!string.IsNullOrWhiteSpace(phoneText))
                                         {
                                             var view = Activity.LayoutInflater.Inflate(Resource.Layout.Section_ContactPhoneNumber, null);
@@ -906,17 +905,17 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                                                 string phoneTypeText = string.Empty;
                                                 switch (phoneNumber.Type)
                                                 {
-                                                    case PhoneNumberTyp.Private:
-                                                        phoneTypeText = Formatter.GetLocalizedString(StringType.EnumPhoneNumberTyp_0).ToUpperFirst();
+                                                    case PhoneNumberTyp.Phone:
+                                                        phoneTypeText = Formatter.GetLocalizedString(StringType.Phone).ToUpperFirst();
                                                         break;
-                                                    case PhoneNumberTyp.Office:
-                                                        phoneTypeText = Formatter.GetLocalizedString(StringType.EnumPhoneNumberTyp_1).ToUpperFirst();
+                                                    case PhoneNumberTyp.Fax:
+                                                        phoneTypeText = Formatter.GetLocalizedString(StringType.Fax).ToUpperFirst();
                                                         break;
-                                                    case PhoneNumberTyp.Mobile:
-                                                        phoneTypeText = Formatter.GetLocalizedString(StringType.EnumPhoneNumberTyp_2).ToUpperFirst();
+                                                    case PhoneNumberTyp.Cellphone:
+                                                        phoneTypeText = Formatter.GetLocalizedString(StringType.Cellphone).ToUpperFirst();
                                                         break;
-                                                    case PhoneNumberTyp.Unknown:
-                                                        phoneTypeText = Formatter.GetLocalizedString(StringType.EnumPhoneNumberTyp_3).ToUpperFirst();
+                                                    case PhoneNumberTyp.Modem:
+                                                        phoneTypeText = Formatter.GetLocalizedString(StringType.Modem).ToUpperFirst();
                                                         break;
                                                     default:
                                                         phoneTypeText = string.Empty;
@@ -959,7 +958,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                     {
                         ClientModel.Address currentAddress = patient.Addresses.OrderBy(x => x.OrderNr).First();
 
-                        Control.SetText(textViewAddress, Formatter.FormatAddress(AddressFormat.Default, currentAddress.Street, currentAddress.City, currentAddress.ZipCode, currentAddress.Country, currentAddress.POBox, currentAddress.Number));
+                        Control.SetText(textViewAddress, Formatter.FormatAddress(AddressFormat.Standard, currentAddress.Street, currentAddress.City, currentAddress.ZipCode, currentAddress.Country, currentAddress.POBox, currentAddress.Number));
 
                         if (!string.IsNullOrWhiteSpace(textViewAddress.Text))
                         {
@@ -1020,7 +1019,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                         Control.SetText(symbolInsuranceCard, Resource.String.symbol_cards_insucarddesfault);
                         string status = string.Empty;
 
-                        if (patient.ReadModeInsuranceCard == InsuranceCardReadMode.FromCard)
+                        if (patient.ReadModeInsuranceCard == InsuranceCardReadMode.EGK || patient.ReadModeInsuranceCard == InsuranceCardReadMode.KVK)
                         {
                             status = Resources.GetString(Resource.String.labelStatusRead);
                         } 
@@ -1031,7 +1030,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
                         string dmpString = patient.DmpFlagInsuranceCard.HasValue ? PatientInfo.GetDmpKennzeichenNumber(patient.DmpFlagInsuranceCard.Value) : string.Empty;
                         string specialGroupsString = patient.SpecialPersonCategoryFlagInsuranceCard.HasValue ? PatientInfo.GetBesonderePersonenGruppeNumber(patient.SpecialPersonCategoryFlagInsuranceCard.Value) : string.Empty;
-                        Control.SetText(textViewInsuranceCard, Formatter.FormatInsuranceCard(InsuranceCardFormat.Default, status, patient.LastReadDateInsuranceCard.Value.ToString("D"), dmpString, specialGroupsString));
+                        Control.SetText(textViewInsuranceCard, Formatter.FormatInsuranceCard(InsuranceCardFormat.Short, status, patient.LastReadDateInsuranceCard.Value.ToString("D"), dmpString, specialGroupsString));
                     } else
                     {
                         Control.SetText(symbolInsuranceCard, Resource.String.symbol_cards_insucard);

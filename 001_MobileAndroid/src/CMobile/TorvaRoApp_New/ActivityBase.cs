@@ -129,14 +129,14 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             if (response.ResponseInfo.Failed)
             {
                 string message = Resources.GetString(Resource.String.ServerExceptionMessage);
-                if (response.ResponseInfo.ErrorCode == ErrorCode.Server_ApiPreconditionFailed)
+                if (response.ResponseInfo.ErrorCode == ErrorCode.E400_Bad_Request)
                     message = Resources.GetString(Resource.String.ApiVersionMismatch);
 
                 // If server response has message, use this instead
                 if (!string.IsNullOrWhiteSpace(response.ResponseInfo.Error.UserMessage))
                     message = response.ResponseInfo.Error.UserMessage;
                 Control.ShowMessage(FragmentManager, GenericMessageDialog.ID,
-                    Resources.GetString(Resource.String.ServerException), message, MessageDialog.Buttons.Ok);
+                    Resources.GetString(Resource.String.ServerException), message, MessageDialog.Buttons.OK);
                 return true;
             }
 
@@ -145,7 +145,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
         public void ShowMessage(string title, string message)
         {
-            Control.ShowMessage(FragmentManager, GenericMessageDialog.ID, title, message, MessageDialog.Buttons.Ok);
+            Control.ShowMessage(FragmentManager, GenericMessageDialog.ID, title, message, MessageDialog.Buttons.OK);
         }
 
         public bool HandleTaskError(System.Threading.Tasks.Task task)
@@ -172,34 +172,34 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             if (detailedException is AuthenticationException)
             {
                 Control.ShowMessage(activity.FragmentManager, GenericMessageDialog.ID,
-                    activity.Resources.GetString(Resource.String.AuthenticationException), activity.Resources.GetString(Resource.String.AuthenticationExceptionMessage), MessageDialog.Buttons.Ok, false);
+                    activity.Resources.GetString(Resource.String.AuthenticationException), activity.Resources.GetString(Resource.String.AuthenticationExceptionMessage), MessageDialog.Buttons.OK, false);
             }
             else if (detailedException is ConnectionException)
             {
                 Control.ShowMessage(activity.FragmentManager, GenericMessageDialog.ID,
-                    activity.Resources.GetString(Resource.String.ConnectionException), activity.Resources.GetString(Resource.String.ConnectionExceptionMessage), MessageDialog.Buttons.Ok, false);
+                    activity.Resources.GetString(Resource.String.ConnectionException), activity.Resources.GetString(Resource.String.ConnectionExceptionMessage), MessageDialog.Buttons.OK, false);
             }
             else if (detailedException is TimeoutException)
             {
                 Control.ShowMessage(activity.FragmentManager, GenericMessageDialog.ID,
-                    activity.Resources.GetString(Resource.String.TimeoutException), activity.Resources.GetString(Resource.String.TimeoutExceptionMessage), MessageDialog.Buttons.Ok, false);
+                    activity.Resources.GetString(Resource.String.TimeoutException), activity.Resources.GetString(Resource.String.TimeoutExceptionMessage), MessageDialog.Buttons.OK, false);
             }
             else if (detailedException is RequestException)
             {
                 string message = activity.Resources.GetString(Resource.String.RequestExceptionMessage);
 
                 Control.ShowMessage(activity.FragmentManager, GenericMessageDialog.ID,
-                    activity.Resources.GetString(Resource.String.RequestException), message, MessageDialog.Buttons.Ok, true);
+                    activity.Resources.GetString(Resource.String.RequestException), message, MessageDialog.Buttons.OK, true);
             }
             else if (detailedException is ServerException)
             {
                 Control.ShowMessage(activity.FragmentManager, GenericMessageDialog.ID,
-                    activity.Resources.GetString(Resource.String.ServerException), activity.Resources.GetString(Resource.String.ServerExceptionMessage), MessageDialog.Buttons.Ok, true);
+                    activity.Resources.GetString(Resource.String.ServerException), activity.Resources.GetString(Resource.String.ServerExceptionMessage), MessageDialog.Buttons.OK, true);
             }
             else if (detailedException is ServiceException)
             {
                 Control.ShowMessage(activity.FragmentManager, GenericMessageDialog.ID,
-                    activity.Resources.GetString(Resource.String.Generic_Exception), "ServiceException: " + detailedException.Message, MessageDialog.Buttons.Ok, true);
+                    activity.Resources.GetString(Resource.String.Generic_Exception), "ServiceException: " + detailedException.Message, MessageDialog.Buttons.OK, true);
             }
             else
             {
@@ -207,7 +207,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
                 Control.ShowMessage(activity.FragmentManager, GenericMessageDialog.ID,
                     activity.Resources.GetString(Resource.String.Generic_Exception),
-                    message, MessageDialog.Buttons.Ok, true);
+                    message, MessageDialog.Buttons.OK, true);
             }
         }
 

@@ -8,15 +8,12 @@ using VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools;
 using VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels;
 using VALVIVEX.Norroza.M1.Mobile.ServiceModel;
 using Exception = System.Exception;
-using VALVIVEX.Norroza.M1.Mobile.Common.UIKit.Controls;
-using VALVIVEX.Norroza.M1.Mobile.Common.ClientModel;
 using Android.Content.Res;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.App;
 using Java.Lang;
 using System.Threading.Tasks;
-using Native.Storage;
 using Android.Graphics;
 using Android.Locations;
 
@@ -53,19 +50,19 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 		{
 			switch (e)
 			{
-				case ApiCompareResult.AppHigher:
+				case ApiCompareResult.ClientIsNever:
 					Control.ShowMessage(FragmentManager, GenericMessageDialog.ID,
-						Resources.GetString(Resource.String.VersionIssue), Resources.GetString(Resource.String.VersionIssue_AppHigherThanPatient), MessageDialog.Buttons.Ok, false);
+						Resources.GetString(Resource.String.VersionIssue), Resources.GetString(Resource.String.VersionIssue_AppHigherThanPatient), MessageDialog.Buttons.OK, false);
 					break;
-				case ApiCompareResult.PatientHigher:
+				case ApiCompareResult.ClientIsOlder:
 					Control.ShowMessage(FragmentManager, GenericMessageDialog.ID,
-						Resources.GetString(Resource.String.VersionIssue), Resources.GetString(Resource.String.VersionIssue_PatientHigherThanApp), MessageDialog.Buttons.Ok, false);
+						Resources.GetString(Resource.String.VersionIssue), Resources.GetString(Resource.String.VersionIssue_PatientHigherThanApp), MessageDialog.Buttons.OK, false);
 					break;
 				case ApiCompareResult.Equal:
 					Control.ShowMessage(FragmentManager, GenericMessageDialog.ID,
-						Resources.GetString(Resource.String.VersionIssue), Resources.GetString(Resource.String.VersionIssue_AreEqual), MessageDialog.Buttons.Ok, false);
+						Resources.GetString(Resource.String.VersionIssue), Resources.GetString(Resource.String.VersionIssue_AreEqual), MessageDialog.Buttons.OK, false);
 					break;
-				case ApiCompareResult.None:
+				case ApiCompareResult.DifferentApis:
 					break;
 				default:
 					HandleException(this, new System.NotSupportedException("Unknown comparison result \"" + e.ToString() + "\""));

@@ -7,7 +7,7 @@ using VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools;
 
 namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 {
-	[Activity(Label = "EServiceSettingsActivity", ParentActivity = typeof(SettingsActivity), LaunchMode = Android.Content.PM.LaunchMode.SingleTop, ConfigurationChanges = Android.Content.PM.ConfigChanges.ScreenSize | Android.Content.PM.ConfigChanges.Orientation)]
+	[Activity(Label = "EServiceSettingsActivity", ParentActivity = typeof(OptionsActivity), LaunchMode = Android.Content.PM.LaunchMode.SingleTop, ConfigurationChanges = Android.Content.PM.ConfigChanges.ScreenSize | Android.Content.PM.ConfigChanges.Orientation)]
 	public class EServiceSettingsActivity : ActivityBase
 	{
 		private EditText editTextLifeId;
@@ -19,7 +19,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
 			SetContentView(Resource.Layout.EServiceSettings);
 
-			ActionBar.Title = string.Format("{0} {1}",
+			SupportActionBar.Title = string.Format("{0} {1}",
 				Resources.GetString(Resource.String.eservice_settings_title),
 				Resources.GetString(Resource.String.main_menu_options));
 

@@ -110,7 +110,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 							Resource.Style.DialogTheme,
 							Resources.GetString(Resource.String.dialog_error_title),
 							Resources.GetString(Resource.String.dialog_error_text),
-							MessageDialog.Buttons.Ok,
+							MessageDialog.Buttons.OK,
 							true);
 					});
 				}

@@ -12,7 +12,6 @@ using Android.Views;
 using Android.Widget;
 using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters;
 using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Helper;
-using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Views;
 using VALVIVEX.Norroza.M1.Mobile.ServiceModel.Rss;
 using Android.Support.V4.App;
 
@@ -171,7 +170,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             listView = v.FindViewById<ListView>(Resource.Id.ListView);
             if (listView != null)
             {
-                listViewAdapter = new RssFeedListViewAdapter(Activity);
+                listViewAdapter = new RssFeedListViewAdapter(Activity, null);
                 listView.Adapter = listViewAdapter;
 
                 listView.ItemClick += listView_ItemClick;

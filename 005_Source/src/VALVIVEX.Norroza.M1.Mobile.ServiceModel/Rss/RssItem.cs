@@ -10,7 +10,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Rss
 	/// The client side state (read, deleted) is kept as attributes "read"/"deleted" of the item element
 	/// in the local copy of the feed.
 	/// </summary>
-	public class RssItem : RssElement
+	public class RssItem : RssElement, VALVIVEX.Norroza.M1.Mobile.ClientModel.ISearchableItem
 	{
 		private const string ATTRIBUTE_READ = "read";
 		private const string ATTRIBUTE_DELETED = "deleted";
@@ -30,6 +30,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Rss
 		public string Link { get { return GetElementValue("link"); } }
 
 		public string Description { get { return GetElementValue("description"); } }
+
+		public string SearchableText { get { return Title; } }
 
 		/// <summary>
 		/// The GUID of the item; if the item has none, its link or title.

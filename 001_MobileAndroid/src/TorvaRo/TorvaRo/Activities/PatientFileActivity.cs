@@ -10,12 +10,10 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 using VALVIVEX.Norroza.M1.Mobile.ClientModel;
-using VALVIVEX.Norroza.M1.Mobile.ClientModel.Predefined;
 using VALVIVEX.Norroza.M1.Mobile.Common;
 using VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools;
 using VALVIVEX.Norroza.M1.Mobile.Common.Formatting;
 using VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels;
-using VALVIVEX.Norroza.M1.Mobile.Language;
 using VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json;
 using Java.IO;
 using System;
@@ -137,7 +135,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             viewModel.PatientFileEntryDeleteCompleted += ViewModel_PatientFileEntryDeleteCompleted;
 
 
-            SupportActionBar.Title = Formatter.FormatTimeSpan(DateTimeFormat.Date, from, to);
+            SupportActionBar.Title = Formatter.FormatTimeSpan(DateTimeFormat.ShortDate, from, to);
             SupportActionBar.SetDisplayHomeAsUpEnabled(true);
 
             SetContentView(Resource.Layout.fragment_patient_file);
@@ -401,7 +399,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
         /// </summary>
         private void ShowFAB2()
         {
-            if (GlobalContext.CurrentContext.GetActivationState(ApplicationModule.PatientFile) != ClientModel.ActivationState.Activated)
+            if (GlobalContext.CurrentContext.GetActivationState(ApplicationModule.Documentation) != ClientModel.ActivationState.Activated)
             {
                 return;
             }

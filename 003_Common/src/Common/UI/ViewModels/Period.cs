@@ -6,6 +6,16 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
     public enum Period: long
     {
         /// <summary>
+        /// Only allows to change data younger than thirteen days.
+        /// </summary>
+        Day13       = 13L << 24,
+
+        /// <summary>
+        /// Only allows to change data younger than one month.
+        /// </summary>
+        OneMonth    = 1L << 32,
+
+        /// <summary>
         /// Only allows to change data younger than three months.
         /// </summary>
         ThreeMonth  = 3L << 32,

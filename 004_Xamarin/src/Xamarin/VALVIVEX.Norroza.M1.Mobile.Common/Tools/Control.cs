@@ -123,7 +123,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools
 		/// </summary>
 		/// <param name="textView">The control.</param>
 		/// <returns>The value.</returns>
-		public static string GetText(TextView textView)
+		public static string GetText(this TextView textView)
 		{
 			if (textView != null)
 			{
@@ -151,7 +151,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools
 		/// </summary>
 		/// <param name="view">The view.</param>
 		/// <param name="handler">The handler.</param>
-		public static void SetClickHandler(View view, EventHandler handler)
+		public static void SetClickHandler(this View view, EventHandler handler)
 		{
 			if (view != null)
 			{
@@ -218,7 +218,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools
 			return dialog;
 		}
 
-		public static void SetItemSelectedHandler(AdapterView view, EventHandler<AdapterView.ItemSelectedEventArgs> handler)
+		public static void SetItemSelectedHandler(this AdapterView view, EventHandler<AdapterView.ItemSelectedEventArgs> handler)
 		{
 			if (view != null)
 			{
@@ -414,7 +414,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools
 			view.StartAnimation(animation);
 		}
 
-		public static void SetMenuItemState(IMenuItem item, bool enabled)
+		public static void SetMenuItemState(this IMenuItem item, bool enabled)
 		{
 			if (item == null)
 			{

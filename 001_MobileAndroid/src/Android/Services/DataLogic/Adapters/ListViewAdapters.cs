@@ -23,14 +23,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 	{
 		DoNotShowCounter,
 		UseCountValue, // count int from getCount()
-		SumChildrenCountValue // sum up getCount() from childrens
-	}
-
-	public interface ISearchableItemAdapter
-	{
-		IEnumerable<ISearchableItem> FilteredItems { get; set; }
-		IEnumerable<ISearchableItem> Items { get; set; }
-		void NotifyDataSetChanged();
+		SumChildrenCountValue, // sum up getCount() from childrens
+		ReserveButShowNoCounter // keeps the place of the counter, shows no counter
 	}
 }
 
@@ -119,7 +113,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 
 				if (itemText != null)
 				{
-					itemText.Text = Formatter.FormatPerson(PersonFormat.ForenameSurnameDob, item.Forename, item.Surname, null, item.DateOfBirth, null);
+					itemText.Text = Formatter.FormatPerson(PersonFormat.NameAndAge, item.Forename, item.Surname, null, item.DateOfBirth, null);
 				}
 
 				if (text2 != null)
@@ -442,7 +436,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 			{
 				if (itemText != null)
 				{
-					itemText.Text = string.Format("{0}", Formatter.FormatPerson(PersonFormat.ForenameSurnameDob, item.Forename, item.Surname, null, item.DateOfBirth, null));
+					itemText.Text = string.Format("{0}", Formatter.FormatPerson(PersonFormat.NameAndAge, item.Forename, item.Surname, null, item.DateOfBirth, null));
 					itemText.SetTextColor(textColor);
 				}
 
@@ -564,7 +558,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 
 		TimeSpan GetWaitingTime(DateTime arrival)
 		{
-			DateTime arrivalTime = Time.ConvertTime(arrival, ServiceFactory.GetDataServiceConnection().ServerTimeZone, DateTimeHandling.NormalLocalZone);
+			DateTime arrivalTime = Time.ConvertTime(arrival, ServiceFactory.GetDataServiceConnection().ServerTimeZone, DateTimeHandling.Local);
 
 			return GlobalContext.CurrentContext.Now - arrivalTime;
 		}

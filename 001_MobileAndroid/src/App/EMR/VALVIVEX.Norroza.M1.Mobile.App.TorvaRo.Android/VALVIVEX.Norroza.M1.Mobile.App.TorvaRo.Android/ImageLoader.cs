@@ -39,7 +39,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
         /// <summary>
         /// Startet den Cross Übergang des aktuellen Bildes im View IMAGEVIEW if current image != null, ansonsten erscheint das Bild mit einem fadeIn
         /// </summary>
-        public static void StartCrossfadeTransition(Activity context, ImageView view, Drawable end, bool freeResources)
+        public static void StartCrossfadeTransition(Activity context, ImageView view, Drawable end, bool freeResources = false)
         {
             if (view == null) throw new ArgumentNullException("view");
             if (context == null) throw new ArgumentNullException("context");
@@ -134,7 +134,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
         /// <param name="targetHeight">Höhe, in der das Bild im View erscheinen soll</param>
         public static void LoadImage(Activity context, ImageType type, long id, DateTime? lastUpdate,
                                     bool createThumbnail, ImageView view, Bitmap defaultImage,
-                                    int? targetWidth, int? targetHeight, bool animated, bool freeResources2 = false)
+                                    int? targetWidth = null, int? targetHeight = null, bool animated = true, bool freeResources2 = false)
         {
             ThreadParam threadParam = new ThreadParam
             {

@@ -75,6 +75,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
         private GlobalContext()
         {
             this.LoadPatientPreviewImages = true;
+            this.PatientImageCache = new DiskCache(Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "imagecache"));
         }
 
         public static GlobalContext CurrentContext
@@ -365,7 +366,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
         /// <param name="targetWidth">The target image width</param>
         /// <param name="targetHeight">The target image height</param>
         /// <returns>Bitmap image object</returns>
-        public Bitmap GetDefaultPersonImage(Activity context, int targetWidth, int targetHeight)
+        public Bitmap GetDefaultPersonImage(Activity context, int targetWidth = 0, int targetHeight = 0)
         {
             var target = GraphicsHelper.DecodeResource(
                 context.Resources,

@@ -11,11 +11,8 @@ using Android.Widget;
 using Android.Support.V7.App;
 
 using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo;
-using VALVIVEX.Norroza.M1.Mobile.Common.ApiServiceClient;
 using VALVIVEX.Norroza.M1.Mobile.ServiceModel;
 using VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels;
-using VALVIVEX.Norroza.M1.Mobile.ServiceModel.Api.Client;
-using VALVIVEX.Norroza.M1.Mobile.ServiceModel.Api.CloudService;
 
 using AndroidToolbar = Android.Support.V7.Widget.Toolbar;
 using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Helper;

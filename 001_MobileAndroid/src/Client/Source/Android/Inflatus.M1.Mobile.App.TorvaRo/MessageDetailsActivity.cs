@@ -16,7 +16,6 @@ using Android.Support.V7.App;
 
 using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo;
 using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Helper;
-using VALVIVEX.Norroza.M1.Mobile.ServiceModel.Node;
 
 
 namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo

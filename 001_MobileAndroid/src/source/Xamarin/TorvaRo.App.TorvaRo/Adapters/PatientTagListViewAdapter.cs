@@ -90,7 +90,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 
             PatientTag item = Items.ElementAt(position);
             if (name != null)
-                name.Text = Formatter.FormatPerson(PersonFormat.ForenameSurname, item.Forename, item.Surname);
+                name.Text = Formatter.FormatPerson(PersonFormat.Name, item.Forename, item.Surname);
 
             if (birthday != null)
             {
@@ -105,7 +105,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
                 image.Tag = item.Id;
 
                 ImageLoader.LoadImage(context, ImageLoader.ImageType.Patient, item.Id, item.PatientImageUpdate, true, image,
-                                        defaultBitmap, maxWidth:40, maxHeight:40);
+                                        defaultBitmap, targetWidth:40, targetHeight:40);
             }
 
             return view;

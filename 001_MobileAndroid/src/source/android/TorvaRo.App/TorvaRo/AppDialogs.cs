@@ -35,7 +35,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                 context,
                 Resource.Style.AppTheme_Dialog,
                 context.Resources.GetString(Resource.String.dialog_service_configuration_title),
-                null, MessageDialog.Buttons.None);
+                (string)null, MessageDialog.Buttons.None);
 
 
             LinearLayout topLayoutContainer = new LinearLayout(context);
@@ -317,13 +317,13 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                     case Period.OneMonth:
                         oneMonthRadioButton.Checked = true;
                         break;
-                    case Period.ThreeMonths:
+                    case Period.ThreeMonth:
                         threeMonthsRadioButton.Checked = true;
                         break;
-                    case Period.SixMonths:
+                    case Period.SixMonth:
                         sixMonthsRadioButton.Checked = true;
                         break;
-                    case Period.OneYear:
+                    case Period.TwelveMonth:
                         oneYearRadioButton.Checked = true;
                         break;
                     default:
@@ -353,13 +353,13 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                         patientFileTimespan = Period.OneMonth.ToString();
                         break;
                     case Resource.Id.rbThreeMonths:
-                        patientFileTimespan = Period.ThreeMonths.ToString();
+                        patientFileTimespan = Period.ThreeMonth.ToString();
                         break;
                     case Resource.Id.rbSixMonths:
-                        patientFileTimespan = Period.SixMonths.ToString();
+                        patientFileTimespan = Period.SixMonth.ToString();
                         break;
                     case Resource.Id.rbOneYear:
-                        patientFileTimespan = Period.OneYear.ToString();
+                        patientFileTimespan = Period.TwelveMonth.ToString();
                         break;
                     default:
                         patientFileTimespan = Period.OneMonth.ToString();

@@ -1,0 +1,58 @@
+using System;
+using Android.Content;
+using Android.Graphics;
+using Android.Runtime;
+using Android.Util;
+using Android.Widget;
+
+namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
+{
+	/// <summary>
+	/// A text view that shows the glyphs of the symbol font.
+	/// </summary>
+	public class SymbolView : TextView
+	{
+		private Typeface _typeface = null;
+		private object padlock = new object();
+
+		public Typeface Typeface
+		{
+			get
+			{
+				lock (padlock)
+				{
+					if (_typeface == null)
+					{
+						_typeface = Typeface.CreateFromAsset(Context.Assets, "fonts/valvivex_symbols_outline_v2.otf");
+					}
+				}
+
+				return _typeface;
+			}
+		}
+
+		public SymbolView(Context context)
+			: base(context)
+		{
+			SetTypeface(Typeface, TypefaceStyle.Normal);
+		}
+
+		public SymbolView(Context context, IAttributeSet attrs)
+			: base(context, attrs)
+		{
+			SetTypeface(Typeface, TypefaceStyle.Normal);
+		}
+
+		protected SymbolView(IntPtr javaReference, JniHandleOwnership transfer)
+			: base(javaReference, transfer)
+		{
+			SetTypeface(Typeface, TypefaceStyle.Normal);
+		}
+
+		public SymbolView(Context context, IAttributeSet attrs, int defStyle)
+			: base(context, attrs, defStyle)
+		{
+			SetTypeface(Typeface, TypefaceStyle.Normal);
+		}
+	}
+}
