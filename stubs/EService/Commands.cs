@@ -597,7 +597,7 @@ namespace EService
                 var wire = data.Wire(module);
                 wire["PRACTICEID"] = practice ?? practiceId;
                 wire["CONFIGURATIONID"] = configuration ?? configurationId;
-                wire["TYPEINTERNAL"] = string.IsNullOrEmpty(type) ? JValue.CreateNull() : new JValue(type);
+                wire["TYPEINTERNAL"] = type ?? string.Empty;
                 modules.Add(wire);
             }
             return Success("TEXTMODULES", modules);

@@ -88,7 +88,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 			{
 				image.SetImageBitmap(defaultBitmap);
 
-				Control.SetText(itemText, Formatter.FormatPerson(PersonFormat.Short, item.Forename, item.Surname, null, item.DateOfBirth, null));
+				Control.SetText(itemText, Formatter.FormatPerson(PersonFormat.NameAndAge, item.Forename, item.Surname, null, item.DateOfBirth, null));
 				Control.SetText(text2, "{0:t} {1}", item.Appointment, item.Comment);
 
 				if (GlobalContext.CurrentContext.LoadPatientPreviewImages)
