@@ -13,7 +13,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Helper
 		private const float BorderWidth = 2f;
 
 		/// <summary>
-		/// Creates a round image with the given radius out of the center of the bitmap and draws a border around it.
+		/// Creates a round image out of the center of the bitmap (a circle with the given radius, at most as large as
+		/// the bitmap) and draws a border around it. The result keeps the size of the bitmap's shorter edge.
 		/// </summary>
 		public static Bitmap CreateCircleShape(Bitmap bmp, float radius, Color borderColor)
 		{
@@ -22,27 +23,26 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Helper
 				return null;
 			}
 
-			int size = Math.Max(1, (int)(radius * 2));
-
 			// quadratic part out of the center
-			int edge = Math.Min(bmp.Width, bmp.Height);
-			var square = Bitmap.CreateBitmap(bmp, (bmp.Width - edge) / 2, (bmp.Height - edge) / 2, edge, edge);
-			var scaled = Bitmap.CreateScaledBitmap(square, size, size, true);
+			int size = Math.Min(bmp.Width, bmp.Height);
+			var square = Bitmap.CreateBitmap(bmp, (bmp.Width - size) / 2, (bmp.Height - size) / 2, size, size);
 
 			var output = Bitmap.CreateBitmap(size, size, Bitmap.Config.Argb8888);
 			var canvas = new Canvas(output);
+			float center = size / 2f;
+			float circleRadius = Math.Min(radius, center);
 
 			var imagePaint = new Paint();
 			imagePaint.AntiAlias = true;
-			imagePaint.SetShader(new BitmapShader(scaled, Shader.TileMode.Clamp, Shader.TileMode.Clamp));
-			canvas.DrawCircle(size / 2f, size / 2f, size / 2f, imagePaint);
+			imagePaint.SetShader(new BitmapShader(square, Shader.TileMode.Clamp, Shader.TileMode.Clamp));
+			canvas.DrawCircle(center, center, circleRadius, imagePaint);
 
 			var borderPaint = new Paint();
 			borderPaint.AntiAlias = true;
 			borderPaint.Color = borderColor;
 			borderPaint.StrokeWidth = BorderWidth;
 			borderPaint.SetStyle(Paint.Style.Stroke);
-			canvas.DrawCircle(size / 2f, size / 2f, (size - BorderWidth) / 2f, borderPaint);
+			canvas.DrawCircle(center, center, circleRadius - BorderWidth / 2f, borderPaint);
 
 			return output;
 		}
