@@ -53,12 +53,12 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 		public void PatientFileShowsADateRowPerDayWithItsEntries()
 		{
 			var host = HostActivity.Start();
-			var today = new DateTime(2024, 3, 14);
+			var day = new DateTime(2024, 3, 14);
 			var entries = new[]
 			{
-				new PatientFileEntry { Id = 1, EffectiveDate = today, TypeName = "Anamnese", Text = "Seit 3 Tagen Husten.", Author = "dr.hartmann", Physician = "Dr. Julia Hartmann", BillingCertificate = "AOK" },
-				new PatientFileEntry { Id = 2, EffectiveDate = today, TypeName = "Diagnose", Text = "Akute Bronchitis", Author = "dr.hartmann", Physician = "Dr. Julia Hartmann", BillingCertificate = "AOK" },
-				new PatientFileEntry { Id = 3, EffectiveDate = today.AddDays(-7), TypeName = "Labor", Text = "HbA1c 7,1 %", Author = "Labor" }
+				new PatientFileEntry { Id = 1, EffectiveDate = day, TypeName = "Anamnese", Text = "Seit 3 Tagen Husten.", Author = "dr.hartmann", Physician = "Dr. Julia Hartmann", BillingCertificate = "AOK" },
+				new PatientFileEntry { Id = 2, EffectiveDate = day, TypeName = "Diagnose", Text = "Akute Bronchitis", Author = "dr.hartmann", Physician = "Dr. Julia Hartmann", BillingCertificate = "AOK" },
+				new PatientFileEntry { Id = 3, EffectiveDate = day.AddDays(-7), TypeName = "Labor", Text = "HbA1c 7,1 %", Author = "Labor" }
 			};
 
 			// as PatientDetailFragment shows the patient file
@@ -69,11 +69,14 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 				Control.ExpandGroup(list, 0);
 				return list;
 			}, Resource.Id.listViewFileData);
-			Device.WaitIdle();
 
-			var screen = Device.Screen();
-			Console.WriteLine(screen);
-			Assert.Contains("listViewFileData: ExpandableListView 4 rows", screen);
+			DeviceSteps.Shows("[0] - textViewLeft=\"" + day.ToString("d") + "\" textViewRight=\"2\"");
+			var rows = Device.Screen().Split('\n').Select(x => x.Trim()).Where(x => x.StartsWith("[")).ToList();
+			Assert.Equal(4, rows.Count);
+			Assert.Contains("txtType=\"Anamnese\"", rows[1]);
+			Assert.Contains("txtInfoMedical=\"Seit 3 Tagen Husten.\" txtAuthor=\"dr.hartmann/Dr. Julia Hartmann\" txtBillingCertificate=\"AOK\"", rows[1]);
+			Assert.Contains("txtType=\"Diagnose\"", rows[2]);
+			Assert.Equal("[3] + textViewLeft=\"" + day.AddDays(-7).ToString("d") + "\" textViewRight=\"1\"", rows[3]);
 		}
 
 		[Fact]

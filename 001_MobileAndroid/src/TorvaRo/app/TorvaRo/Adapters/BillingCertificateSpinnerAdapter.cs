@@ -1,65 +1,24 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Android.App;
-using Android.Views;
-using Android.Widget;
 using VALVIVEX.Norroza.M1.Mobile.ClientModel;
-using VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools;
 
 namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 {
-	public class BillingCertificateSpinnerAdapter : BaseAdapter<BillingCertificate>
+	public class BillingCertificateSpinnerAdapter : ItemSpinnerAdapter<BillingCertificate>
 	{
-		IEnumerable<BillingCertificate> _items;
-		Activity context;
-
-		public BillingCertificateSpinnerAdapter(Activity context, IEnumerable<BillingCertificate> items)
+		public BillingCertificateSpinnerAdapter(Activity context, IEnumerable<BillingCertificate> items) : base(context, items)
 		{
-			this.context = context;
-			this._items = items;
 		}
 
-		public void SetItems(IEnumerable<BillingCertificate> items)
+		protected override long GetId(BillingCertificate item)
 		{
-			this._items = items;
+			return item.Id;
 		}
 
-		public int GetPostion(BillingCertificate item)
+		protected override string GetText(BillingCertificate item)
 		{
-			return _items.ToList().FindIndex(x => x.Id == item.Id);
-		}
-
-		public override long GetItemId(int position)
-		{
-			return position;
-		}
-
-		public override BillingCertificate this[int position]
-		{
-			get { return _items.ElementAt(position); }
-		}
-
-		public override int Count
-		{
-			get
-			{
-				return _items != null ? _items.Count() : 0;
-			}
-		}
-
-		public override View GetView(int position, View convertView, ViewGroup parent)
-		{
-			View view = convertView;
-			if (view == null)
-				view = context.LayoutInflater.Inflate(Resource.Layout.ListViewItem2, null);
-
-			var item = _items.ElementAt(position);
-
-			Control.SetText(view.FindViewById<TextView>(Resource.Id.textViewLeft), item.Code);
-			Control.SetText(view.FindViewById<TextView>(Resource.Id.textViewRight), string.Empty);
-
-			return view;
+			return item.Code;
 		}
 	}
 }

@@ -1,63 +1,28 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Android.App;
-using Android.Views;
-using Android.Widget;
 using VALVIVEX.Norroza.M1.Mobile.ClientModel;
-using VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools;
 using VALVIVEX.Norroza.M1.Mobile.Common.Formatting;
 
 namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 {
-	public class EmployeeSpinnerAdapter : BaseAdapter<EmployeeInfo>
+	public class EmployeeSpinnerAdapter : ItemSpinnerAdapter<EmployeeInfo>
 	{
-		IEnumerable<EmployeeInfo> _items;
-		Activity context;
 		bool showTitle;
 
-		public EmployeeSpinnerAdapter(Activity context, IEnumerable<EmployeeInfo> items, bool showTitle)
+		public EmployeeSpinnerAdapter(Activity context, IEnumerable<EmployeeInfo> items, bool showTitle) : base(context, items)
 		{
-			this.context = context;
-			this._items = items;
 			this.showTitle = showTitle;
 		}
 
-		public int GetPostion(EmployeeInfo item)
+		protected override long GetId(EmployeeInfo item)
 		{
-			return _items.ToList().FindIndex(x => x.Id == item.Id);
+			return item.Id;
 		}
 
-		public override long GetItemId(int position)
+		protected override string GetText(EmployeeInfo item)
 		{
-			return position;
-		}
-
-		public override EmployeeInfo this[int position]
-		{
-			get { return _items.ElementAt(position); }
-		}
-
-		public override int Count
-		{
-			get
-			{
-				return _items != null ? _items.Count() : 0;
-			}
-		}
-
-		public override View GetView(int position, View convertView, ViewGroup parent)
-		{
-			View view = convertView;
-			if (view == null)
-				view = context.LayoutInflater.Inflate(Resource.Layout.ListViewItem2, null);
-
-			var item = _items.ElementAt(position);
-
-			Control.SetText(view.FindViewById<TextView>(Resource.Id.textViewLeft), Formatter.FormatPerson(PersonFormat.Name, item.Forename, item.Surname, null, null, showTitle ? item.Title : null));
-			Control.SetText(view.FindViewById<TextView>(Resource.Id.textViewRight), string.Empty);
-
-			return view;
+			return Formatter.FormatPerson(PersonFormat.Name, item.Forename, item.Surname, null, null, showTitle ? item.Title : null);
 		}
 	}
 }

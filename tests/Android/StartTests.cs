@@ -1,0 +1,105 @@
+using System;
+using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo;
+using VALVIVEX.Norroza.M1.Mobile.Tests.Service;
+using Xunit;
+using Device = Android.Host.Device;
+
+namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
+{
+	/// <summary>The start of the app on the device against the eService stand-in: login, the main screen's drawer, a patient.</summary>
+	[Collection("EService")]
+	public class StartTests : IDisposable
+	{
+		private readonly EServiceFixture fixture;
+		public StartTests(EServiceFixture fixture) { this.fixture = fixture; }
+
+		public void Dispose()
+		{
+			Device.Stop();
+		}
+
+		/// <summary>The launcher screen; the Life ID and server go in through the eService settings, then user and password.</summary>
+		private void LogIn(string password)
+		{
+			DeviceSteps.Open<LoginActivity>();
+			Device.Tap("buttonEServiceSettings");
+			DeviceSteps.Shows("== EServiceSettingsActivity");
+			Device.Clear("editTextLifeId");
+			Device.Type("editTextLifeId", EServiceFixture.LifeId);
+			Device.Clear("editTextLifeServer");
+			Device.Type("editTextLifeServer", fixture.Server.Server);
+			Device.Back();
+			DeviceSteps.Shows("== LoginActivity");
+
+			Device.Clear("editTextUser");
+			Device.Type("editTextUser", EServiceFixture.User);
+			Device.Type("editTextPassword", password);
+			Device.Tap("buttonLogin");
+		}
+
+		/// <summary>Logs in with the sample user and chooses the practice and the configuration "Standard".</summary>
+		private void LogInToMainScreen()
+		{
+			LogIn(EServiceFixture.Password);
+			DeviceSteps.Shows("[0] textViewLeft=\"Gemeinschaftspraxis Hartmann & Brandt\"");
+			Device.Item("listViewEstablishments", 0);
+			DeviceSteps.Shows("[0] textViewLeft=\"Standard\"");
+			Device.Item("listViewConfigurations", 0);
+			DeviceSteps.Shows("== MainActivity");
+		}
+
+		[Fact]
+		public void LoginOpensTheDrawerWithTheDaysListsAndTheirCounts()
+		{
+			LogInToMainScreen();
+
+			DeviceSteps.Shows("[0] + groupName=\"Terminlisten\" itemCount=\"4\"");
+			DeviceSteps.Shows("[1] + groupName=\"Wartezimmer\" itemCount=\"4\"");
+			DeviceSteps.Shows("[2] + groupName=\"Recall\" itemCount=\"3\"");
+			Device.Item("drawerMenu", 2);
+			Device.Item("drawerMenu", 1);
+			Device.Item("drawerMenu", 0);
+
+			var screen = Device.Screen();
+			Assert.Contains("[1]     childName=\"Sprechstunde Dr. Hartmann\" itemCount=\"4\"", screen);
+			Assert.Contains("[3]     childName=\"Wartezimmer Hauptpraxis\" itemCount=\"3\"", screen);
+			Assert.Contains("[4]     childName=\"Wartezimmer Zweigpraxis\" itemCount=\"1\"", screen);
+			Assert.Contains("[6]     childName=\"Recall Vorsorge\" itemCount=\"2\"", screen);
+			Assert.Contains("[7]     childName=\"Recall Nachsorge\" itemCount=\"1\"", screen);
+			Assert.Empty(Device.Crashes);
+		}
+
+		[Fact]
+		public void WrongPasswordShowsTheErrorAndStaysOnTheLoginScreen()
+		{
+			LogIn("falsch");
+
+			DeviceSteps.Shows("-- dialog \"Anmeldung fehlgeschlagen\" --");
+			Assert.Contains("message: Benutzername oder Passwort ist falsch, oder die Life ID ist unbekannt.", Device.Screen());
+			Assert.IsType<LoginActivity>(Device.CurrentActivity);
+			Assert.Single(Device.Activities);
+			Assert.Contains("listViewEstablishments: ListView 0 rows", Device.Screen());
+		}
+
+		[Fact]
+		public void PatientOfAnAppointmentListShowsNameAndContactData()
+		{
+			LogInToMainScreen();
+			DeviceSteps.Shows("[0] + groupName=\"Terminlisten\" itemCount=\"4\"");
+			Device.Item("drawerMenu", 0);
+			Device.Item("drawerMenu", 1);
+			DeviceSteps.Shows("list: MyListView 4 rows");
+
+			Device.Item("list", 0);
+
+			DeviceSteps.Shows("textViewPatientName: TextView \"Erika Mustermann\"");
+			Assert.IsType<PatientDetailsActivity>(Device.CurrentActivity);
+			var screen = Device.Screen();
+			Assert.Contains("textViewPhone: TextView \"+49 030 1234567\"", screen);
+			Assert.Contains("textViewPhone: TextView \"+49 0171 9876543\"", screen);
+			Assert.Contains("textViewAddress: TextView \"Lindenstraße 40, 10115 Berlin\"", screen);
+			Assert.Contains("textViewEmail: TextView \"erika.mustermann@example.org\"", screen);
+			Assert.Empty(Device.Crashes);
+		}
+	}
+}
