@@ -487,7 +487,8 @@ namespace EService
                 }
                 else
                 {
-                    foreach (var property in given.Properties().Where(x => x.Name != "ID" && x.Name != "ATTRIBUTES"))
+                    // An update without attachments (the day's file is loaded without them) keeps the stored ones.
+                    foreach (var property in given.Properties().Where(x => x.Name != "ID" && x.Name != "ATTRIBUTES" && !(x.Name == "ATTACHMENTS" && !x.Value.HasValues)))
                         entry[property.Name] = property.Value.DeepClone();
                 }
                 stored.Add(EntryWire(patient, entry, "Full", true, user));
