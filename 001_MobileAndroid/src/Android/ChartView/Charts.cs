@@ -1,5 +1,0 @@
-using Android.Graphics;
-
-namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
-{
-}
