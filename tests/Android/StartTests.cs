@@ -21,7 +21,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 		/// <summary>The launcher screen; the Life ID and server go in through the eService settings, then user and password.</summary>
 		private void LogIn(string password)
 		{
-			DeviceSteps.Open<LoginActivity>();
+			Device.Start(typeof(VALVIVEX.Norroza.M1.Mobile.Resource).Assembly);
+			Assert.IsType<LoginActivity>(Device.CurrentActivity);
 			Device.Tap("buttonEServiceSettings");
 			DeviceSteps.Shows("== EServiceSettingsActivity");
 			Device.Clear("editTextLifeId");

@@ -208,6 +208,7 @@ namespace Android.Host
 		public static void Load(Assembly app = null, string dataPath = null)
 		{
 			AppAssembly = app ?? FindAppAssembly();
+			hostBusyThreads = BusyPoolThreads();
 			ResourceTable = new ResourceTable(AppAssembly);
 			AppResources = new Resources();
 			Assets = new AssetManager();
@@ -560,6 +561,9 @@ namespace Android.Host
 			}
 		}
 
+		// Pool threads that were busy before the app was loaded (a host's own, such as a test runner's) are not the app's work.
+		private static int hostBusyThreads;
+
 		private static int BusyPoolThreads()
 		{
 			int maxWorkers, maxIo, freeWorkers, freeIo;
@@ -585,7 +589,7 @@ namespace Android.Host
 			while (watch.ElapsedMilliseconds < timeoutMillis)
 			{
 				var ran = Pump();
-				var busy = ran > 0 || HasWorkDueWithin(1500) || BusyPoolThreads() > 0 || ThreadPool.PendingWorkItemCount > 0;
+				var busy = ran > 0 || HasWorkDueWithin(1500) || BusyPoolThreads() > hostBusyThreads || ThreadPool.PendingWorkItemCount > 0;
 				if (!busy)
 				{
 					if (++quiet >= 3)
