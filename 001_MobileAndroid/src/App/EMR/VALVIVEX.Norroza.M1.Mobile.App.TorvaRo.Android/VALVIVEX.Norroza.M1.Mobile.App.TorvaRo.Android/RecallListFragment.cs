@@ -1,11 +1,7 @@
 using System;
-using System.Threading.Tasks;
 
-using Android.OS;
-using Android.Views;
 using Android.Widget;
 
-using VALVIVEX.Norroza.M1.Mobile.ServiceModel;
 using VALVIVEX.Norroza.M1.Mobile.ClientModel;
 
 using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters;
@@ -15,74 +11,31 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
     /// <summary>
     /// Zeigt die Einträge der im DataStorage unter EXTRA_PRE_SELECTED_RECALL_LIST abgelegten Recallliste.
     /// </summary>
-    public class RecallListFragment : ListFragment
+    public class RecallListFragment : StoredListFragment<RecallList, RecallListItem>
     {
-        private ListView listView;
-        private RecallListListViewAdapter listViewAdapter;
-
-        public void LoadAndShowList(RecallList recallList)
+        protected override string StorageKey
         {
-            Task.Factory.StartNew(() =>
-                {
-                    return ServiceFactory.GetInstance().GetRecallListItems(
-                        ServiceFactory.GetDataServiceConnection(),
-                        GlobalContext.CurrentContext.GetServiceCredentials(), recallList.Id,
-                        GlobalContext.CurrentContext.ListDateFrom, GlobalContext.CurrentContext.ListDateTo);
-                }
-            ).ContinueWith(task =>
-                {
-                    if (HandleResponseErrors(task))
-                        return;
-
-                    Activity.RunOnUiThread(() =>
-                    {
-                        SetActionBarTitle(recallList.Name);
-
-                        listViewAdapter.Items = task.Result.RecallListItems;
-                        listViewAdapter.NotifyDataSetChanged();
-
-                        SetInfoText(listViewAdapter.Count == 0, Resources.GetString(Resource.String.text_List_NoEntries));
-                    });
-                }
-            );
+            get { return GlobalContext.EXTRA_PRE_SELECTED_RECALL_LIST; }
         }
 
-        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        protected override BaseAdapter<RecallListItem> CreateAdapter()
         {
-            View view = inflater.Inflate(Resource.Layout.fragment_list, container, false);
-
-            infoPane = view.FindViewById<View>(Resource.Id.infoPane);
-            textViewInfo = view.FindViewById<TextView>(Resource.Id.textViewInfo);
-
-            listView = view.FindViewById<ListView>(Resource.Id.list);
-            listViewAdapter = new RecallListListViewAdapter(Activity, null);
-            listView.Adapter = listViewAdapter;
-            listView.ItemClick += listView_ItemClick;
-
-            SetInfoText(false, null);
-
-            return view;
+            return new RecallListListViewAdapter(Activity, null);
         }
 
-        public override void OnResume()
+        protected override long? GetPatientId(RecallListItem item)
         {
-            base.OnResume();
-
-            object recallList;
-            if (GlobalContext.CurrentContext.DataStorage.TryGetValue(GlobalContext.EXTRA_PRE_SELECTED_RECALL_LIST, out recallList) && recallList is RecallList)
-            {
-                LoadAndShowList((RecallList)recallList);
-            }
+            return item.PatientId;
         }
 
-        void listView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
+        public override void LoadAndShowList(RecallList recallList)
         {
-            GlobalContext.CurrentContext.SelectedPatientId = listViewAdapter[e.Position].PatientId;
-
-            if (GlobalContext.CurrentContext.SelectedPatientId != null)
-            {
-                this.NavigateTo<PatientDetailsActivity>();
-            }
+            LoadAndShowItems(recallList.Name,
+                () => ServiceFactory.GetInstance().GetRecallListItems(
+                    ServiceFactory.GetDataServiceConnection(),
+                    GlobalContext.CurrentContext.GetServiceCredentials(), recallList.Id,
+                    GlobalContext.CurrentContext.ListDateFrom, GlobalContext.CurrentContext.ListDateTo),
+                response => response.RecallListItems);
         }
     }
 }

@@ -1,11 +1,7 @@
 using System;
-using System.Threading.Tasks;
 
-using Android.OS;
-using Android.Views;
 using Android.Widget;
 
-using VALVIVEX.Norroza.M1.Mobile.ServiceModel;
 using VALVIVEX.Norroza.M1.Mobile.ClientModel;
 
 using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters;
@@ -15,74 +11,31 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
     /// <summary>
     /// Zeigt die Einträge der im DataStorage unter EXTRA_PRE_SELECTED_WAITING_LIST abgelegten Warteliste.
     /// </summary>
-    public class WaitingListFragment : ListFragment
+    public class WaitingListFragment : StoredListFragment<WaitingList, WaitingListItem>
     {
-        private ListView listView;
-        private WaitingListListViewAdapter listViewAdapter;
-
-        public void LoadAndShowList(WaitingList waitingList)
+        protected override string StorageKey
         {
-            Task.Factory.StartNew(() =>
-                {
-                    return ServiceFactory.GetInstance().GetWaitingListItems(
-                        ServiceFactory.GetDataServiceConnection(),
-                        GlobalContext.CurrentContext.GetServiceCredentials(), waitingList.Id,
-                        GlobalContext.CurrentContext.ListDateFrom, GlobalContext.CurrentContext.ListDateTo);
-                }
-            ).ContinueWith(task =>
-                {
-                    if (HandleResponseErrors(task))
-                        return;
-
-                    Activity.RunOnUiThread(() =>
-                    {
-                        SetActionBarTitle(waitingList.Name);
-
-                        listViewAdapter.Items = task.Result.WaitingListItems;
-                        listViewAdapter.NotifyDataSetChanged();
-
-                        SetInfoText(listViewAdapter.Count == 0, Resources.GetString(Resource.String.text_List_NoEntries));
-                    });
-                }
-            );
+            get { return GlobalContext.EXTRA_PRE_SELECTED_WAITING_LIST; }
         }
 
-        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        protected override BaseAdapter<WaitingListItem> CreateAdapter()
         {
-            View view = inflater.Inflate(Resource.Layout.fragment_list, container, false);
-
-            infoPane = view.FindViewById<View>(Resource.Id.infoPane);
-            textViewInfo = view.FindViewById<TextView>(Resource.Id.textViewInfo);
-
-            listView = view.FindViewById<ListView>(Resource.Id.list);
-            listViewAdapter = new WaitingListListViewAdapter(Activity, null);
-            listView.Adapter = listViewAdapter;
-            listView.ItemClick += listView_ItemClick;
-
-            SetInfoText(false, null);
-
-            return view;
+            return new WaitingListListViewAdapter(Activity, null);
         }
 
-        public override void OnResume()
+        protected override long? GetPatientId(WaitingListItem item)
         {
-            base.OnResume();
-
-            object waitingList;
-            if (GlobalContext.CurrentContext.DataStorage.TryGetValue(GlobalContext.EXTRA_PRE_SELECTED_WAITING_LIST, out waitingList) && waitingList is WaitingList)
-            {
-                LoadAndShowList((WaitingList)waitingList);
-            }
+            return item.PatientId;
         }
 
-        void listView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
+        public override void LoadAndShowList(WaitingList waitingList)
         {
-            GlobalContext.CurrentContext.SelectedPatientId = listViewAdapter[e.Position].PatientId;
-
-            if (GlobalContext.CurrentContext.SelectedPatientId != null)
-            {
-                this.NavigateTo<PatientDetailsActivity>();
-            }
+            LoadAndShowItems(waitingList.Name,
+                () => ServiceFactory.GetInstance().GetWaitingListItems(
+                    ServiceFactory.GetDataServiceConnection(),
+                    GlobalContext.CurrentContext.GetServiceCredentials(), waitingList.Id,
+                    GlobalContext.CurrentContext.ListDateFrom, GlobalContext.CurrentContext.ListDateTo),
+                response => response.WaitingListItems);
         }
     }
 }
