@@ -13,39 +13,22 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 	/// <summary>
 	/// Adapter of the patient file view: one group per effective date, the entries of the date as children.
 	/// </summary>
-	public class PatientFileDataAdapter : BaseExpandableListAdapter
+	public class PatientFileDataAdapter : PatientFileEntryGroupAdapter
 	{
-		Activity context;
 		PatientFileData data = new PatientFileData();
 
 		public PatientFileDataAdapter(Activity context, IEnumerable<PatientFileEntry> entries)
+			: base(context)
 		{
-			this.context = context;
-
 			foreach (var entry in entries)
 			{
 				data.Add(entry);
 			}
 		}
 
-		PatientFileEntry[] GetEntries(int groupPosition)
+		protected override PatientFileEntry[] GetEntries(int groupPosition)
 		{
 			return data[data.Dates[groupPosition]];
-		}
-
-		public override Java.Lang.Object GetChild(int groupPosition, int childPosition)
-		{
-			return null;
-		}
-
-		public override long GetChildId(int groupPosition, int childPosition)
-		{
-			return childPosition;
-		}
-
-		public override int GetChildrenCount(int groupPosition)
-		{
-			return GetEntries(groupPosition).Length;
 		}
 
 		public override View GetChildView(int groupPosition, int childPosition, bool isLastChild, View convertView, ViewGroup parent)
@@ -84,41 +67,14 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 			return view;
 		}
 
-		public override Java.Lang.Object GetGroup(int groupPosition)
+		protected override string GetGroupTitle(int groupPosition)
 		{
-			return null;
-		}
-
-		public override long GetGroupId(int groupPosition)
-		{
-			return groupPosition;
-		}
-
-		public override View GetGroupView(int groupPosition, bool isExpanded, View convertView, ViewGroup parent)
-		{
-			View view = convertView;
-			if (view == null)
-				view = context.LayoutInflater.Inflate(Resource.Layout.ListViewGroupItem, null);
-
-			Control.SetText(view.FindViewById<TextView>(Resource.Id.textViewLeft), Formatter.FormatDateTime(DateTimeFormat.ShortDate, data.Dates[groupPosition]));
-			Control.SetText(view.FindViewById<TextView>(Resource.Id.textViewRight), "{0}", GetChildrenCount(groupPosition));
-
-			return view;
-		}
-
-		public override bool IsChildSelectable(int groupPosition, int childPosition)
-		{
-			return false;
+			return Formatter.FormatDateTime(DateTimeFormat.ShortDate, data.Dates[groupPosition]);
 		}
 
 		public override int GroupCount
 		{
 			get { return data.Count; }
-		}
-
-		public override bool HasStableIds
-		{
-			get { return true; }
 		}
 	}
 }

@@ -12,15 +12,13 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 	/// <summary>
 	/// Adapter of the medical data view: one group per file entry type, the entries of the type as children.
 	/// </summary>
-	public class PatientMedicalDataAdapter : BaseExpandableListAdapter
+	public class PatientMedicalDataAdapter : PatientFileEntryGroupAdapter
 	{
-		Activity context;
 		PatientMedicalData data = new PatientMedicalData();
 
 		public PatientMedicalDataAdapter(Activity context, IEnumerable<PatientFileEntry> entries)
+			: base(context)
 		{
-			this.context = context;
-
 			foreach (var entry in entries)
 			{
 				data.Add(entry);
@@ -28,24 +26,9 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 			data.Reorder();
 		}
 
-		PatientFileEntry[] GetEntries(int groupPosition)
+		protected override PatientFileEntry[] GetEntries(int groupPosition)
 		{
 			return data[data.FileEntryTypes[groupPosition]];
-		}
-
-		public override Java.Lang.Object GetChild(int groupPosition, int childPosition)
-		{
-			return null;
-		}
-
-		public override long GetChildId(int groupPosition, int childPosition)
-		{
-			return childPosition;
-		}
-
-		public override int GetChildrenCount(int groupPosition)
-		{
-			return GetEntries(groupPosition).Length;
 		}
 
 		public override View GetChildView(int groupPosition, int childPosition, bool isLastChild, View convertView, ViewGroup parent)
@@ -62,43 +45,14 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 			return view;
 		}
 
-		public override Java.Lang.Object GetGroup(int groupPosition)
+		protected override string GetGroupTitle(int groupPosition)
 		{
-			return null;
-		}
-
-		public override long GetGroupId(int groupPosition)
-		{
-			return groupPosition;
-		}
-
-		public override View GetGroupView(int groupPosition, bool isExpanded, View convertView, ViewGroup parent)
-		{
-			View view = convertView;
-			if (view == null)
-				view = context.LayoutInflater.Inflate(Resource.Layout.ListViewGroupItem, null);
-
-			var typeInfo = data.GetFileEntryTypeInfo(data.FileEntryTypes[groupPosition]);
-
-			Control.SetText(view.FindViewById<TextView>(Resource.Id.textViewLeft), typeInfo.TypeName);
-			Control.SetText(view.FindViewById<TextView>(Resource.Id.textViewRight), "{0}", GetChildrenCount(groupPosition));
-
-			return view;
-		}
-
-		public override bool IsChildSelectable(int groupPosition, int childPosition)
-		{
-			return false;
+			return data.GetFileEntryTypeInfo(data.FileEntryTypes[groupPosition]).TypeName;
 		}
 
 		public override int GroupCount
 		{
 			get { return data.Count; }
-		}
-
-		public override bool HasStableIds
-		{
-			get { return true; }
 		}
 	}
 }
