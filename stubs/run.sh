@@ -1,5 +1,6 @@
 #!/usr/bin/env bash
-# Starts the eService stand-in with a practice data file (default: the sample) and the device stand-in with the app.
+# Starts the eService stand-in with a practice data file (default: the sample) and the device stand-in with the app
+# (further arguments go to the device, e.g. --tablet).
 # Type the device's commands (stubs/Android/README.md) on standard input; the screen is printed after each.
 set -euo pipefail
 cd "$(dirname "$0")/.."
@@ -20,4 +21,4 @@ done
 https="$(sed -n 's|^LISTENING https://||p' "$log")"
 echo "eService stand-in: server $https, Life ID $(sed -n 's/.*"lifeId": *"\([^"]*\)".*/\1/p' "$data" | head -1)" >&2
 http_proxy="$(sed -n 's/^PROXY //p' "$log")" \
-    dotnet run --no-build --project stubs/Android/Device -- --trust "$(sed -n 's/^CERT //p' "$log")" --locale de-DE
+    dotnet run --no-build --project stubs/Android/Device -- --trust "$(sed -n 's/^CERT //p' "$log")" --locale de-DE "${@:2}"

@@ -2,6 +2,8 @@ using System;
 using Android.App;
 using Android.Content;
 using Android.Views;
+using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo;
+using VALVIVEX.Norroza.M1.Mobile.Tests.Service;
 using Xunit;
 using Device = Android.Host.Device;
 
@@ -39,6 +41,54 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 		public static void Shows(string text)
 		{
 			Assert.True(Device.WaitUntil(() => Device.Screen().Contains(text), 30000), "The screen does not show " + text + Environment.NewLine + Device.Screen());
+		}
+
+		/// <summary>The launcher screen (on a data folder of its own, if one is named); the Life ID and server go in through the eService settings, then user and password.</summary>
+		public static void LogIn(EServiceFixture fixture, string password, string dataPath = null)
+		{
+			Device.Start(typeof(VALVIVEX.Norroza.M1.Mobile.Resource).Assembly, dataPath);
+			Assert.IsType<LoginActivity>(Device.CurrentActivity);
+			Device.Tap("buttonEServiceSettings");
+			Shows("== EServiceSettingsActivity");
+			Device.Clear("editTextLifeId");
+			Device.Type("editTextLifeId", EServiceFixture.LifeId);
+			Device.Clear("editTextLifeServer");
+			Device.Type("editTextLifeServer", fixture.Server.Server);
+			Device.Back();
+			Shows("== LoginActivity");
+
+			Device.Clear("editTextUser");
+			Device.Type("editTextUser", EServiceFixture.User);
+			Device.Type("editTextPassword", password);
+			Device.Tap("buttonLogin");
+		}
+
+		/// <summary>Logs in with the sample user and chooses the practice and the configuration "Standard".</summary>
+		public static void LogInToMainScreen(EServiceFixture fixture, string dataPath = null)
+		{
+			LogIn(fixture, EServiceFixture.Password, dataPath);
+			Shows("[0] textViewLeft=\"Gemeinschaftspraxis Hartmann & Brandt\"");
+			Device.Item("listViewEstablishments", 0);
+			Shows("[0] textViewLeft=\"Standard\"");
+			Device.Item("listViewConfigurations", 0);
+			Shows("== MainActivity");
+		}
+
+		/// <summary>From the main screen, once the drawer has the day's counts: the first appointment list.</summary>
+		public static void OpenFirstAppointmentList()
+		{
+			Shows("[0] + groupName=\"Terminlisten\" itemCount=\"4\"");
+			Device.Item("drawerMenu", 0);
+			Device.Item("drawerMenu", 1);
+			Shows("list: MyListView 4 rows");
+		}
+
+		/// <summary>From the main screen: the first patient of the first appointment list.</summary>
+		public static void OpenFirstPatient()
+		{
+			OpenFirstAppointmentList();
+			Device.Item("list", 0);
+			Shows("textViewPatientName: TextView \"Erika Mustermann\"");
 		}
 	}
 }

@@ -18,41 +18,10 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 			Device.Stop();
 		}
 
-		/// <summary>The launcher screen; the Life ID and server go in through the eService settings, then user and password.</summary>
-		private void LogIn(string password)
-		{
-			Device.Start(typeof(VALVIVEX.Norroza.M1.Mobile.Resource).Assembly);
-			Assert.IsType<LoginActivity>(Device.CurrentActivity);
-			Device.Tap("buttonEServiceSettings");
-			DeviceSteps.Shows("== EServiceSettingsActivity");
-			Device.Clear("editTextLifeId");
-			Device.Type("editTextLifeId", EServiceFixture.LifeId);
-			Device.Clear("editTextLifeServer");
-			Device.Type("editTextLifeServer", fixture.Server.Server);
-			Device.Back();
-			DeviceSteps.Shows("== LoginActivity");
-
-			Device.Clear("editTextUser");
-			Device.Type("editTextUser", EServiceFixture.User);
-			Device.Type("editTextPassword", password);
-			Device.Tap("buttonLogin");
-		}
-
-		/// <summary>Logs in with the sample user and chooses the practice and the configuration "Standard".</summary>
-		private void LogInToMainScreen()
-		{
-			LogIn(EServiceFixture.Password);
-			DeviceSteps.Shows("[0] textViewLeft=\"Gemeinschaftspraxis Hartmann & Brandt\"");
-			Device.Item("listViewEstablishments", 0);
-			DeviceSteps.Shows("[0] textViewLeft=\"Standard\"");
-			Device.Item("listViewConfigurations", 0);
-			DeviceSteps.Shows("== MainActivity");
-		}
-
 		[Fact]
 		public void LoginOpensTheDrawerWithTheDaysListsAndTheirCounts()
 		{
-			LogInToMainScreen();
+			DeviceSteps.LogInToMainScreen(fixture);
 
 			DeviceSteps.Shows("[0] + groupName=\"Terminlisten\" itemCount=\"4\"");
 			DeviceSteps.Shows("[1] + groupName=\"Wartezimmer\" itemCount=\"4\"");
@@ -73,7 +42,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 		[Fact]
 		public void WrongPasswordShowsTheErrorAndStaysOnTheLoginScreen()
 		{
-			LogIn("falsch");
+			DeviceSteps.LogIn(fixture, "falsch");
 
 			DeviceSteps.Shows("-- dialog \"Anmeldung fehlgeschlagen\" --");
 			Assert.Contains("message: Benutzername oder Passwort ist falsch, oder die Life ID ist unbekannt.", Device.Screen());
@@ -83,17 +52,29 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 		}
 
 		[Fact]
+		public void ChangedLifeIdIsUsedByTheNextLogin()
+		{
+			DeviceSteps.LogIn(fixture, EServiceFixture.Password);
+			DeviceSteps.Shows("listViewEstablishments: ListView 3 rows");
+
+			Device.Tap("buttonEServiceSettings");
+			DeviceSteps.Shows("== EServiceSettingsActivity");
+			Device.Clear("editTextLifeId");
+			Device.Type("editTextLifeId", "1111111");
+			Device.Back();
+			Device.Tap("buttonLogin");
+
+			DeviceSteps.Shows("-- dialog \"Anmeldung fehlgeschlagen\" --");
+			Assert.Contains("listViewEstablishments: ListView 0 rows", Device.Screen());
+		}
+
+		[Fact]
 		public void PatientOfAnAppointmentListShowsNameAndContactData()
 		{
-			LogInToMainScreen();
-			DeviceSteps.Shows("[0] + groupName=\"Terminlisten\" itemCount=\"4\"");
-			Device.Item("drawerMenu", 0);
-			Device.Item("drawerMenu", 1);
-			DeviceSteps.Shows("list: MyListView 4 rows");
+			DeviceSteps.LogInToMainScreen(fixture);
 
-			Device.Item("list", 0);
+			DeviceSteps.OpenFirstPatient();
 
-			DeviceSteps.Shows("textViewPatientName: TextView \"Erika Mustermann\"");
 			Assert.IsType<PatientDetailsActivity>(Device.CurrentActivity);
 			var screen = Device.Screen();
 			Assert.Contains("textViewPhone: TextView \"+49 030 1234567\"", screen);

@@ -1,14 +1,15 @@
 // Stand-in for an Android device running the app: it starts the app's launcher activity on the Mono.Android stand-in,
 // prints the screen as text after each command and reads the user's acts from standard input, one a line:
-//   tap ID | type ID TEXT | clear ID | item ID N | longpress ID [N] | menu ID | back | up | date YYYY-MM-DD
+//   tap ID [N] | type ID TEXT | clear ID | item ID N | longpress ID [N] | menu ID | back | up | date YYYY-MM-DD
 //   swipe ID left|right | span ID N | tab N | wait [MS] | screen | quit
 // ID is the id name of a view (as in the layouts), "positive"/"negative"/"neutral" for a dialog's buttons, "dialog"
 // for a dialog's list or text field, or the key of a preference.
-//   dotnet run --project stubs/Android/Device -- [--trust THUMBPRINT] [--data FOLDER] [--locale NAME]
+//   dotnet run --project stubs/Android/Device -- [--trust THUMBPRINT] [--data FOLDER] [--locale NAME] [--tablet]
 // --trust (or DEVICE_TRUSTED_CERT) names the SHA-1 thumbprint of the one server certificate the device trusts besides
 // the system's, as a certificate installed in its trust store (the eService stand-in prints it). --data (or
 // ANDROID_DEVICE_DATA) is the folder of the app's files and preferences, --locale (or ANDROID_DEVICE_LOCALE) the
-// device's language and formats (for example de-DE). The app's own log goes to standard error.
+// device's language and formats (for example de-DE), --tablet makes the device a tablet in landscape. The app's own
+// log goes to standard error.
 using System;
 using System.Globalization;
 using System.IO;
@@ -39,9 +40,13 @@ namespace AndroidDevice
 				{
 					locale = args[++i];
 				}
+				else if (args[i] == "--tablet")
+				{
+					Device.Configure(true, true);
+				}
 				else
 				{
-					Console.Error.WriteLine("usage: Device [--trust THUMBPRINT] [--data FOLDER] [--locale NAME]");
+					Console.Error.WriteLine("usage: Device [--trust THUMBPRINT] [--data FOLDER] [--locale NAME] [--tablet]");
 					return 2;
 				}
 			}

@@ -71,7 +71,7 @@ namespace Android.Host
 					return parent;
 				}
 
-				var view = CreateFromElement(inflater, root, parent);
+				var view = root.Name.LocalName == "fragment" ? CreateFragment(inflater, root, parent) : CreateFromElement(inflater, root, parent);
 				var group = view as ViewGroup;
 				if (group != null)
 				{

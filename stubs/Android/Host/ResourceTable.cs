@@ -327,7 +327,15 @@ namespace Android.Host
 				throw NotFound(id);
 			}
 
-			var doc = Load("Resources/" + folder + "/" + name + ".xml");
+			// A tablet in landscape takes the layout of layout-sw600dp-land where the app has one.
+			var config = Device.Configuration;
+			var doc = folder == "layout" && config.SmallestScreenWidthDp >= 600 && config.Orientation == Android.Content.Res.Orientation.Landscape
+				? Load("Resources/layout-sw600dp-land/" + name + ".xml") : null;
+			if (doc == null)
+			{
+				doc = Load("Resources/" + folder + "/" + name + ".xml");
+			}
+
 			if (doc == null)
 			{
 				doc = Load("Resources/" + folder + "/" + name.ToLowerInvariant() + ".xml");

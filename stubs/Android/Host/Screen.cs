@@ -548,14 +548,14 @@ namespace Android.Host
 			}
 		}
 
-		private static View FindShown(View view, int id)
+		private static View FindShown(View view, int id, ref int skip)
 		{
 			if (view.Visibility != ViewStates.Visible)
 			{
 				return null;
 			}
 
-			if (view.Id == id && !(view is DecorView))
+			if (view.Id == id && !(view is DecorView) && skip-- == 0)
 			{
 				return view;
 			}
@@ -576,7 +576,7 @@ namespace Android.Host
 
 			foreach (var child in children)
 			{
-				var found = FindShown(child, id);
+				var found = FindShown(child, id, ref skip);
 				if (found != null)
 				{
 					return found;
@@ -602,8 +602,8 @@ namespace Android.Host
 			return id;
 		}
 
-		/// <summary>The shown view with this id name (the topmost window first), or null.</summary>
-		public static View FindView(string name)
+		/// <summary>The shown view with this id name (the topmost window first; index: the n-th such view), or null.</summary>
+		public static View FindView(string name, int index = 0)
 		{
 			var id = IdOf(name);
 			if (id == 0)
@@ -614,10 +614,11 @@ namespace Android.Host
 			View found = null;
 			Execute(() =>
 			{
+				var skip = index;
 				foreach (var window in Windows())
 				{
 					window.Layout();
-					found = FindShown(window, id);
+					found = FindShown(window, id, ref skip);
 					if (found != null)
 					{
 						return;
@@ -668,9 +669,21 @@ namespace Android.Host
 			}
 		}
 
-		/// <summary>A tap: on a view by id name, on a dialog button (positive, negative, neutral), on a preference by key, or on a menu item.</summary>
-		public static void Tap(string name)
+		/// <summary>A tap: on a view by id name (index: the n-th shown view of that id), on a dialog button (positive, negative, neutral), on a preference by key, or on a menu item.</summary>
+		public static void Tap(string name, int index = 0)
 		{
+			if (index > 0)
+			{
+				var nth = FindView(name, index);
+				if (nth == null)
+				{
+					throw new DeviceException("No view '" + name + "' number " + index + " is shown.");
+				}
+
+				RunOnMainThread(() => Touch(nth, 0, 0, true, false));
+				return;
+			}
+
 			var dialog = TopDialog;
 			var button = ButtonOf(name);
 			if (dialog != null && button.HasValue && FindView(name) == null)
@@ -1308,7 +1321,7 @@ namespace Android.Host
 		// ---- Commands ----
 
 		/// <summary>
-		/// Runs one command line (tap ID, type ID TEXT, clear ID, item ID N, longpress ID [N], menu ID, back, up,
+		/// Runs one command line (tap ID [N], type ID TEXT, clear ID, item ID N, longpress ID [N], menu ID, back, up,
 		/// date YYYY-MM-DD, swipe ID left|right, span ID N, tab N, wait [MS], screen), waits until the app is idle
 		/// and returns the screen. An error in the command itself is returned as "error: ...".
 		/// </summary>
@@ -1339,7 +1352,7 @@ namespace Android.Host
 				{
 					case "tap":
 						Need(args, 1);
-						Tap(args[0]);
+						Tap(args[0], args.Length > 1 ? Number(args[1]) : 0);
 						break;
 					case "type":
 						Need(args, 1);

@@ -390,7 +390,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
         void ShowFAB()
         {
-            if (GlobalContext.CurrentContext.GetActivationState(ApplicationModule.Documentation) != ActivationState.NoLicense)
+            if (GlobalContext.CurrentContext.GetActivationState(ApplicationModule.Documentation) != ActivationState.Activated)
             {
                 return;
             }
@@ -410,7 +410,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
         void ShowFAB2()
         {
-            if (GlobalContext.CurrentContext.GetActivationState(ApplicationModule.Documentation) != ActivationState.NoLicense)
+            if (GlobalContext.CurrentContext.GetActivationState(ApplicationModule.Documentation) != ActivationState.Activated)
             {
                 return;
             }
@@ -1063,7 +1063,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             if (reloadPatientFile)
             {
                 GlobalContext.CurrentContext.SetPreference(Activity, "reloadPatientFile", false);
-                ViewModel.LoadPatientFile();
+                LoadAndShowPatient(GlobalContext.CurrentContext.SelectedPatientId.Value);
             }
         }
 

@@ -40,6 +40,11 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 			GlobalContext.CurrentContext.SetPreference(this, OptionsActivity.PREFERENCE_KEY__VALVIVEX_LIFE_ID, lifeId, true);
 			GlobalContext.CurrentContext.SetPreference(this, OptionsActivity.PREFERENCE_KEY__VALVIVEX_LIFE_SERVER, lifeServer, true);
 
+			if (ServiceFactory.GetDataServiceConnection().ConnectionString != ServiceFactory.CreateConnectionString(lifeServer, lifeId))
+			{
+				ServiceFactory.GetDataServiceConnection().ResetSession();
+			}
+
 			ServiceFactory.GetDataServiceConnection().ConnectionString = ServiceFactory.CreateConnectionString(lifeServer, lifeId);
 		}
 	}

@@ -16,7 +16,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 	/// Main screen: the drawer menu with the practice's appointment, waiting and recall lists of the day, news, benefits,
 	/// info and options, the content pane for the chosen entry and the patient search.
 	/// </summary>
-	[Activity(Label = "TorvaRo", Icon = "@drawable/Icon", ConfigurationChanges = Android.Content.PM.ConfigChanges.ScreenSize | Android.Content.PM.ConfigChanges.Orientation)]
+	[Activity(Label = "TorvaRo", Icon = "@drawable/Icon", LaunchMode = Android.Content.PM.LaunchMode.SingleTop, ConfigurationChanges = Android.Content.PM.ConfigChanges.ScreenSize | Android.Content.PM.ConfigChanges.Orientation)]
 	public class MainActivity : ActivityBase
 	{
 		private ExpandableListView drawerMenuView;

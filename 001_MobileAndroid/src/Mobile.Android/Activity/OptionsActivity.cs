@@ -63,6 +63,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 				var lifeId = GlobalContext.CurrentContext.GetPreference(this, key, string.Empty, true);
 				var lifeServer = GlobalContext.CurrentContext.GetPreference(this, PREFERENCE_KEY__VALVIVEX_LIFE_SERVER, string.Empty, true);
 
+				ServiceFactory.GetDataServiceConnection().ResetSession();
 				ServiceFactory.GetDataServiceConnection().ConnectionString = ServiceFactory.CreateConnectionString(lifeServer, lifeId);
 			}
 			else if (key == PREFERENCE_KEY__VALVIVEX_LIFE_SERVER)
@@ -70,6 +71,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 				var lifeId = GlobalContext.CurrentContext.GetPreference(this, PREFERENCE_KEY__VALVIVEX_LIFE_ID, string.Empty, true);
 				var lifeServer = GlobalContext.CurrentContext.GetPreference(this, key, string.Empty, true);
 
+				ServiceFactory.GetDataServiceConnection().ResetSession();
 				ServiceFactory.GetDataServiceConnection().ConnectionString = ServiceFactory.CreateConnectionString(lifeServer, lifeId);
 			}
 			else if (key == OptionsActivity.PREFERENCE_KEY__LOGIN_TIMEOUT)

@@ -7,7 +7,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 	/// <summary>
 	/// Hosts the PatientDetailFragment on phones; the fragment shows the patient GlobalContext.SelectedPatientId names.
 	/// </summary>
-	[Activity(Label = "PatientDetailsActivity", ParentActivity = typeof(MainActivity), ConfigurationChanges = Android.Content.PM.ConfigChanges.ScreenSize | Android.Content.PM.ConfigChanges.Orientation)]
+	[Activity(Label = "PatientDetailsActivity", ParentActivity = typeof(MainActivity), LaunchMode = Android.Content.PM.LaunchMode.SingleTop, ConfigurationChanges = Android.Content.PM.ConfigChanges.ScreenSize | Android.Content.PM.ConfigChanges.Orientation)]
 	public class PatientDetailsActivity : ActivityBase
 	{
 		protected override void OnCreate(Bundle bundle)
