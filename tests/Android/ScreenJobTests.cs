@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using EService;
@@ -18,6 +19,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 		private readonly string dataPath = Path.Combine(Path.GetTempPath(), "torvaro-device-" + Guid.NewGuid().ToString("N"));
 		private readonly Newtonsoft.Json.Linq.JArray patientFile;
 		private readonly int storedEntries;
+		private readonly List<Action> restore = new List<Action>();
 
 		public ScreenJobTests(EServiceFixture fixture)
 		{
@@ -26,7 +28,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 			storedEntries = patientFile.Count;
 		}
 
-		/// <summary>Stops the app, forgets its data folder and the entries a test wrote, so that the other tests see the sample as it is.</summary>
+		/// <summary>Stops the app, forgets its data folder, the entries a test wrote and its changes to the data, so that the other tests see the sample as it is.</summary>
 		public void Dispose()
 		{
 			Device.Stop();
@@ -42,6 +44,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 				{
 					patientFile.Last.Remove();
 				}
+
+				restore.ForEach(x => x());
 			}
 		}
 
@@ -75,6 +79,76 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 			DeviceSteps.Shows("textViewHeader: TextView \"Neue Version der mobilen App\"");
 			Assert.IsType<MessageDetailsActivity>(Device.CurrentActivity);
 			Assert.Contains("webViewContent: WebView \"Textbausteine mit Auswahl- und Eingabefeldern.\"", Device.Screen());
+		}
+
+		/// <summary>Changes a value of the stand-in's data (null removes it) until the test ends.</summary>
+		private void Change(Newtonsoft.Json.Linq.JObject owner, string name, string value)
+		{
+			var old = owner[name];
+			lock (fixture.Server.Data.Gate)
+			{
+				owner[name] = value;
+				if (value == null)
+				{
+					owner.Remove(name);
+				}
+			}
+
+			restore.Add(() => owner[name] = old);
+		}
+
+		private Newtonsoft.Json.Linq.JObject[] NewsItems()
+		{
+			return PracticeData.Array((Newtonsoft.Json.Linq.JObject)fixture.Server.Data.Root["news"], "channels").SelectMany(c => PracticeData.Array(c, "items")).ToArray();
+		}
+
+		[Fact]
+		public void DeletedMessagesOfTwoChannelsStayDeleted()
+		{
+			DeviceSteps.LogInToMainScreen(fixture, dataPath);
+			Device.Item("drawerMenu", 3);
+			DeviceSteps.Shows("ListView: ListView 4 rows");
+			Device.Tap("chkCheck", 1);
+			Device.Tap("chkCheck", 2);
+			Device.Menu("menuToolsDelete");
+			DeviceSteps.Shows("ListView: ListView 2 rows");
+
+			Device.Execute("item drawerMenu 4");
+			var screen = Device.Execute("item drawerMenu 3");
+
+			Assert.Contains("ListView: ListView 2 rows", screen);
+			Assert.DoesNotContain("Wartungsfenster eService", screen);
+			Assert.DoesNotContain("Praxis zwischen den Feiertagen", screen);
+		}
+
+		[Fact]
+		public void FeedWithOnlyFutureMessagesSaysThereAreNone()
+		{
+			foreach (var item in NewsItems())
+			{
+				Change(item, "pubDate", "@today+5 08:00");
+			}
+
+			DeviceSteps.LogInToMainScreen(fixture, dataPath);
+			var screen = Device.Execute("item drawerMenu 3");
+
+			Assert.Contains("ListView: ListView 0 rows", screen);
+			Assert.Contains("InfoText: TextView \"Keine Nachrichten vorhanden.\"", screen);
+		}
+
+		[Fact]
+		public void BenefitWithoutAMultiplierCountsOne()
+		{
+			DeviceSteps.LogInToMainScreen(fixture);
+			Func<string> monthValues = () => string.Join("|", Device.Execute("item drawerMenu 4").Split('\n').Where(l => l.Contains("value: TextView")));
+			var withMultiplierOne = monthValues();
+			foreach (var benefit in fixture.Server.Data.Array("patients").SelectMany(p => PracticeData.Array(p, "benefits")))
+			{
+				Change(benefit, "F5005", null);
+			}
+
+			Assert.Equal(withMultiplierOne, monthValues());
+			Assert.Contains("thirdvalue: TextView", withMultiplierOne);
 		}
 
 		[Fact]

@@ -110,7 +110,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                 var itemsView = listCopy.Where(x => !x.Deleted && (x.PubDate <= GlobalContext.CurrentContext.Now)).OrderByDescending(x => x.PubDate).ToList();
                 listViewAdapter.Items = itemsView;
                 listViewAdapter.NotifyDataSetChanged();
-                if (items == null || items.Count() == 0)
+                if (itemsView.Count == 0)
                 {
                     SetInfoText(true, Resources.GetString(Resource.String.LoadingFinishedNoMessages));
                 }
@@ -293,7 +293,10 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                     {
                         item.Deleted = true;
                     }
-                    SaveRssDodument(chkItems.First().Channel.Document);
+                    foreach (var document in chkItems.Select(x => x.Channel.Document).Distinct())
+                    {
+                        SaveRssDodument(document);
+                    }
 
                     listViewAdapter.Items = listViewAdapter.Items.Select(x => x as RssItem).Where(x => !x.Deleted);
                     listViewAdapter.NotifyDataSetChanged();

@@ -166,7 +166,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                 foreach (var date in ordered) {
                     var sum = date.Select((x) => {
                         int i = 1;
-                        int.TryParse(x.F5005,out i);
+                        if (!int.TryParse(x.F5005,out i)) i = 1;
                         return i;
                     }).Sum();
                     group.Add(new BenfitSum() {
@@ -192,7 +192,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                         if (monthGroup != null) {
                             sum = monthGroup.Select((x) => {
                                 int i = 1;
-                                int.TryParse(x.F5005,out i);
+                                if (!int.TryParse(x.F5005,out i)) i = 1;
                                 return i;
                             }).Sum();
                         }
