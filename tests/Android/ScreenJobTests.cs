@@ -32,6 +32,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 		public void Dispose()
 		{
 			Device.Stop();
+			Device.WaitIdle();
 			Device.Configure(false, false);
 			if (Directory.Exists(dataPath))
 			{
