@@ -11,7 +11,7 @@ using Device = Android.Host.Device;
 
 namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 {
-	/// <summary>Jobs on the device past the start: a message's details, the file-type settings, writing patient-file entries.</summary>
+	/// <summary>Jobs on the device past the start: the news, the benefits, the file-type settings, writing patient-file entries.</summary>
 	[Collection("EService")]
 	public class ScreenJobTests : IDisposable
 	{
@@ -98,11 +98,6 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 			restore.Add(() => owner[name] = old);
 		}
 
-		private Newtonsoft.Json.Linq.JObject[] NewsItems()
-		{
-			return PracticeData.Array((Newtonsoft.Json.Linq.JObject)fixture.Server.Data.Root["news"], "channels").SelectMany(c => PracticeData.Array(c, "items")).ToArray();
-		}
-
 		[Fact]
 		public void DeletedMessagesOfTwoChannelsStayDeleted()
 		{
@@ -125,7 +120,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 		[Fact]
 		public void FeedWithOnlyFutureMessagesSaysThereAreNone()
 		{
-			foreach (var item in NewsItems())
+			var channels = PracticeData.Array((Newtonsoft.Json.Linq.JObject)fixture.Server.Data.Root["news"], "channels");
+			foreach (var item in channels.SelectMany(c => PracticeData.Array(c, "items")).ToList())
 			{
 				Change(item, "pubDate", "@today+5 08:00");
 			}
