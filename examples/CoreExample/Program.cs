@@ -47,7 +47,14 @@ namespace CoreExample
 			var from = DateTime.Today.AddDays(-7);
 
 			var eService = new EServiceStatisticProxy();
-			var statistics = eService.GetStatistics(connection, credentials).StatisticInfos;
+			var response = eService.GetStatistics(connection, credentials);
+			if (response.ResponseInfo.Failed)
+			{
+				Console.Error.WriteLine("Statistics (eService) failed: {0} {1}", response.ResponseInfo.ErrorCode, response.ResponseInfo.Error?.UserMessage ?? response.ResponseInfo.Error?.InternalMessage);
+				return 1;
+			}
+
+			var statistics = response.StatisticInfos;
 			Console.WriteLine("Statistics (eService): " + string.Join(", ", statistics.Select(x => x.Id + " \"" + x.Name + "\"")));
 			var filter = new FilterDataCollection();
 			foreach (var range in statistics[0].Filter.DateRanges)

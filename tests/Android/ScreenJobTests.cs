@@ -168,6 +168,25 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 			Assert.DoesNotContain("textViewLeft=\"Befund\"", screen);
 		}
 
+		[Fact]
+		public void MoveUpPutsTheFileTypeOnePlaceHigherAndLeavingKeepsIt()
+		{
+			DeviceSteps.LogInToMainScreen(fixture, dataPath);
+			Device.Item("drawerMenu", 6);
+			Device.Tap("PATIENT_FILE_TYPES");
+			DeviceSteps.Shows("[1] patientFileViewableItemsType=\"B\" patientFileViewableItemsName=\"Befund\"");
+
+			Device.LongPress("listView", 1);
+			Device.Menu("menu_fileTypes_move_up");
+			Device.LongPress("listView", 0);
+			Device.Menu("menu_fileTypes_move_up");
+			Device.Back();
+			Device.Tap("PATIENT_FILE_TYPES");
+
+			DeviceSteps.Shows("[0] patientFileViewableItemsType=\"B\" patientFileViewableItemsName=\"Befund\"");
+			Assert.Contains("[1] patientFileViewableItemsType=\"A\" patientFileViewableItemsName=\"Anamnese\"", Device.Screen());
+		}
+
 		/// <summary>From the shown add button: a text entry, saved; the day's file lists it.</summary>
 		private static void WriteTextEntry()
 		{
@@ -187,6 +206,12 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 		{
 			OpenPatientFileLicensed();
 			WriteTextEntry();
+			Device.LongPress("patient_file_fragment_list", 4);
+			Device.Menu("patient_file_fragment_context_show_full");
+			DeviceSteps.Shows("-- dialog \"Text\" --");
+			Assert.Contains("message: Kontrolle in zwei Wochen.", Device.Screen());
+			Device.Tap("positive");
+			Assert.Empty(Device.Dialogs);
 
 			Device.Back();
 

@@ -198,6 +198,21 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 			{
 			case Resource.Id.menu_fileTypes_move_up:
 				{
+					if (adapter != null && info.Position > 0)
+					{
+						var result = new List<PatientFileType>(adapter.Items.Cast<PatientFileType>());
+						result.Reverse(info.Position - 1, 2);
+
+						var order = 0;
+						result.ForEach(x =>
+							{
+								x.OrderNr = order++;
+							}
+						);
+
+						adapter.Items = result;
+						adapter.NotifyDataSetChanged();
+					}
 					return true;
 				}
 

@@ -597,6 +597,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                     return true;
 
                 case Resource.Id.patient_file_fragment_context_show_full:
+                    if (viewModel.SelectedEntry != null)
+                        ShowMessage(viewModel.SelectedEntry.TypeName, viewModel.SelectedEntry.Text);
                     return true;
 
                 case Resource.Id.patient_file_fragment_context_menu_edit:
