@@ -148,13 +148,19 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 			Assert.Contains("thirdvalue: TextView", withMultiplierOne);
 		}
 
-		[Fact]
-		public void HiddenFileTypeLeavesTheMedicalDataTab()
+		/// <summary>Logs in and opens Einstellungen, Aktentypen, in the sample's order.</summary>
+		private void OpenFileTypeSettings()
 		{
 			DeviceSteps.LogInToMainScreen(fixture, dataPath);
 			Device.Item("drawerMenu", 6);
 			Device.Tap("PATIENT_FILE_TYPES");
 			DeviceSteps.Shows("[1] patientFileViewableItemsType=\"B\" patientFileViewableItemsName=\"Befund\"");
+		}
+
+		[Fact]
+		public void HiddenFileTypeLeavesTheMedicalDataTab()
+		{
+			OpenFileTypeSettings();
 
 			Device.Tap("patientFileViewableItemsVisibleOption", 1);
 			Device.Back();
@@ -171,10 +177,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 		[Fact]
 		public void MoveUpPutsTheFileTypeOnePlaceHigherAndLeavingKeepsIt()
 		{
-			DeviceSteps.LogInToMainScreen(fixture, dataPath);
-			Device.Item("drawerMenu", 6);
-			Device.Tap("PATIENT_FILE_TYPES");
-			DeviceSteps.Shows("[1] patientFileViewableItemsType=\"B\" patientFileViewableItemsName=\"Befund\"");
+			OpenFileTypeSettings();
 
 			Device.LongPress("listView", 1);
 			Device.Menu("menu_fileTypes_move_up");
