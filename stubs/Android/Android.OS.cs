@@ -30,6 +30,16 @@ namespace Android
 
 namespace Android.OS
 {
+	public interface IBinder : Android.Runtime.IJavaObject
+	{
+	}
+
+	/// <summary>A window's token.</summary>
+	public sealed class Binder : Java.Lang.Object, IBinder
+	{
+		internal static readonly Binder Window = new Binder();
+	}
+
 	public sealed class Bundle : Java.Lang.Object
 	{
 		public Bundle()

@@ -144,6 +144,12 @@ namespace Android.Views
 
 		public virtual int Id { get; set; }
 
+		/// <summary>The token of the window the view is in (one window token for the device).</summary>
+		public Android.OS.IBinder WindowToken
+		{
+			get { return Android.OS.Binder.Window; }
+		}
+
 		public virtual Java.Lang.Object Tag { get; set; }
 
 		public virtual ViewStates Visibility
@@ -694,6 +700,27 @@ namespace Android.Views
 		Mask = 255
 	}
 
+	/// <summary>The device's touch constants: the distance a touch may move and still be a tap (8 dp, as on a device).</summary>
+	public sealed class ViewConfiguration : Java.Lang.Object
+	{
+		private readonly Context context;
+
+		private ViewConfiguration(Context context)
+		{
+			this.context = context;
+		}
+
+		public int ScaledTouchSlop
+		{
+			get { return (int)(8 * context.Resources.DisplayMetrics.Density + 0.5f); }
+		}
+
+		public static ViewConfiguration Get(Context context)
+		{
+			return new ViewConfiguration(context);
+		}
+	}
+
 	public sealed class MotionEvent : Java.Lang.Object
 	{
 		private readonly float x;
@@ -1153,7 +1180,14 @@ namespace Android.Animation
 
 namespace Android.Views.InputMethods
 {
-	/// <summary>The device's keyboard (the app imports the namespace; it calls no member).</summary>
+	public enum HideSoftInputFlags
+	{
+		None = 0,
+		ImplicitOnly = 1,
+		NotAlways = 2
+	}
+
+	/// <summary>The device's keyboard: shown when a field gets a tap, hidden when the app asks for it.</summary>
 	public class InputMethodManager : Java.Lang.Object
 	{
 		internal InputMethodManager()
@@ -1161,5 +1195,12 @@ namespace Android.Views.InputMethods
 		}
 
 		internal bool KeyboardShown { get; set; }
+
+		public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags)
+		{
+			var shown = KeyboardShown;
+			KeyboardShown = false;
+			return shown;
+		}
 	}
 }

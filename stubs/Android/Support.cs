@@ -833,6 +833,8 @@ namespace Android.Support.V4.App
 
 		public abstract FragmentTransaction Hide(Fragment fragment);
 
+		public abstract FragmentTransaction Show(Fragment fragment);
+
 		public abstract FragmentTransaction Detach(Fragment fragment);
 
 		internal abstract FragmentTransaction Attach(Fragment fragment);
@@ -853,6 +855,7 @@ namespace Android.Support.V4.App
 			Add,
 			Replace,
 			Hide,
+			Show,
 			Detach,
 			Attach
 		}
@@ -904,6 +907,11 @@ namespace Android.Support.V4.App
 		public override FragmentTransaction Hide(Fragment fragment)
 		{
 			return AddOp(Command.Hide, fragment);
+		}
+
+		public override FragmentTransaction Show(Fragment fragment)
+		{
+			return AddOp(Command.Show, fragment);
 		}
 
 		public override FragmentTransaction Detach(Fragment fragment)
@@ -968,6 +976,9 @@ namespace Android.Support.V4.App
 						break;
 					case Command.Hide:
 						manager.HideFragment(f, true);
+						break;
+					case Command.Show:
+						manager.HideFragment(f, false);
 						break;
 					case Command.Detach:
 						manager.DetachFragment(f);
@@ -1490,6 +1501,8 @@ namespace Android.Support.V7.App
 			public abstract Tab SetText(int resId);
 
 			public abstract Tab SetTabListener(ITabListener callback);
+
+			public abstract Tab SetTag(Java.Lang.Object obj);
 		}
 
 		public interface ITabListener : IJavaObject
@@ -1639,6 +1652,12 @@ namespace Android.Support.V7.App
 			public override Tab SetTabListener(ITabListener callback)
 			{
 				Listener = callback;
+				return this;
+			}
+
+			public override Tab SetTag(Java.Lang.Object obj)
+			{
+				TagValue = obj;
 				return this;
 			}
 		}

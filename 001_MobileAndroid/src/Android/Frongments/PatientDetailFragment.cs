@@ -467,7 +467,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                 preferenceValue,
                 new Action<AlertDialog>((dialog) =>
                 {
-                    LoadAndShowPatient(GlobalContext.CurrentContext.SelectedPatientId.Value);
+                    if (GlobalContext.CurrentContext.SelectedPatientId.HasValue)
+                        LoadAndShowPatient(GlobalContext.CurrentContext.SelectedPatientId.Value);
                 }),
                 null);
         }
@@ -577,7 +578,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
         {
             if (ViewModel.Patient != null && ViewModel.Patient.Addresses != null)
             {
-                var address = ViewModel.Patient.Addresses.FirstOrDefault();
+                var address = ViewModel.Patient.Addresses.OrderBy(x => x.OrderNr).FirstOrDefault();
                 if (address != null)
                 {
                     DeviceHelper.ShowLocation(Activity, Formatter.FormatAddress(AddressFormat.Standard, address.Street, address.City, address.ZipCode, address.Country, address.POBox, address.Number));
@@ -815,7 +816,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                 var filteredEntries = new List<PatientFileEntry>();
                 if (GlobalContext.CurrentContext.PatientFileTypes != null && GlobalContext.CurrentContext.PatientFileTypes.Count() > 0)
                 {
-                    foreach (var entry in patientFileEntries)
+                    foreach (var entry in entries)
                     {
                         var matchingType = GlobalContext.CurrentContext.PatientFileTypes.FirstOrDefault(y => y.TypeInternal == entry.TypeInternal);
                         if (matchingType != null && matchingType.Visible)

@@ -281,7 +281,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             {
                 InitializeTimeoutTimer(interval, timerCallback);
                 if (logoutTimer == null)
-                    logoutTimer = new System.Threading.Timer(timerCallback);
+                    logoutTimer = new System.Threading.Timer(state => ActivityBase.timerCallback(state)); // stets der Callback der zuletzt bedienten Activity
                 logoutTimer.Change(interval, System.Threading.Timeout.Infinite);
                 System.Console.WriteLine("Timeout timer restarted: " + interval + " ms (" + (interval / 1000 / 60) + " min)");
             }
@@ -293,7 +293,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             {
                 if (logoutTimer != null)
                 {
-                    logoutTimer.Change(0, 0);
+                    logoutTimer.Dispose();
                     logoutTimer = null;
                     System.Console.WriteLine("Timeout timer stopped");
                 }

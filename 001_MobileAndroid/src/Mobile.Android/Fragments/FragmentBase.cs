@@ -29,7 +29,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 		{
 			if (GlobalContext.CurrentContext.Symbols == null)
 			{
-				GlobalContext.CurrentContext.Symbols = Typeface.CreateFromAsset(Activity.Assets, "fonts/valvivex_symbols_outline_v2.otf");
+				GlobalContext.CurrentContext.Symbols = Typeface.CreateFromAsset(Android.App.Application.Context.Assets, "fonts/valvivex_symbols_outline_v2.otf");
 			}
 		}
 
@@ -101,7 +101,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 				{
 					(Activity as ActivityBase).HandleResponseError(response);
 				}
-				else
+				else if (Activity != null)
 				{
 					Activity.RunOnUiThread(() =>
 					{

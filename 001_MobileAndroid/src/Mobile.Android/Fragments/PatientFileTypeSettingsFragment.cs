@@ -159,6 +159,9 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 				return response;
 			}).ContinueWith(task =>
 			{
+				if (Activity == null)
+					return;
+
 				SetInfoText(false, null);
 
 				if (HandleTaskError(task))

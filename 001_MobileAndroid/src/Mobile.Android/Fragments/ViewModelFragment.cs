@@ -16,6 +16,13 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 			{
 				if (_viewModel != value)
 				{
+					if (_viewModel != null)
+					{
+						_viewModel.ResponseTaskError -= _viewModel_ResponseTaskError;
+						_viewModel.TaskError -= _viewModel_TaskError;
+						_viewModel.Error -= _viewModel_Error;
+					}
+
 					_viewModel = value;
 
 					if (_viewModel != null)

@@ -5,6 +5,7 @@ using Android.Content.Res;
 using Android.OS;
 using Android.Provider;
 using Android.Util;
+using Android.Views.InputMethods;
 
 namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Helper
 {
@@ -31,6 +32,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Helper
 			if (view != null)
 			{
 				view.ClearFocus();
+				var inputMethodManager = (InputMethodManager)activity.GetSystemService(Context.InputMethodService);
+				inputMethodManager.HideSoftInputFromWindow(view.WindowToken, HideSoftInputFlags.None);
 			}
 		}
 

@@ -67,7 +67,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                 return loadedItems;
             }).ContinueWith(task =>
             {
-                if (!task.IsFaulted)
+                if (!HandleTaskError(task))
                 {
                     ShowItems(task.Result);
                 }
@@ -254,7 +254,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                     var curItem = detailFragment != null ? detailFragment.CurrentItem : null;
                     detailFragment = Android.Support.V4.App.Fragment.Instantiate(Activity, FragmentBase.GetFragmentFullName<MessageDetailFragment>()) as MessageDetailFragment;
                     var fragmentTransaction = FragmentManager.BeginTransaction();
-                    fragmentTransaction.Add(Resource.Id.FrameLayout_Details, detailFragment);
+                    fragmentTransaction.Replace(Resource.Id.FrameLayout_Details, detailFragment);
                     fragmentTransaction.Commit();
 
                     detailFragment.CurrentItem = curItem;

@@ -369,12 +369,13 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                 {
                     loadingTasks = 0;
 
+                    var screen = loadingScreen; // ein danach gestartetes Laden zeigt seinen eigenen Fortschritt
+                    loadingScreen = null;
                     RunOnUiThread(() =>
                     {
-                        if (loadingScreen != null)
+                        if (screen != null)
                         {
-                            loadingScreen.Dismiss();
-                            loadingScreen = null;
+                            screen.Dismiss();
                         }
                     });
                 }

@@ -93,7 +93,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             viewModel = new PatientFileViewModel();
 
             newEntryAdded = Intent.GetBooleanExtra("newEntryAdded", false);
-            parent = Intent.GetStringExtra("parent");
+            parent = Intent.GetStringExtra("parent") ?? parent;
             patientId = Intent.GetLongExtra("patientId", 0);
             practiceId = Intent.GetLongExtra("practiceId", 0);
             configurationId = Intent.GetLongExtra("configurationId", 0);

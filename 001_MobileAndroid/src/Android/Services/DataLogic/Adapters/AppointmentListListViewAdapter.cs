@@ -84,6 +84,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 			}
 
 			var item = (AppointmentListItem)FilteredItems.ElementAt(position);
+			image.Tag = null; // ein noch laufendes Laden für den vorigen Eintrag des Views zeigt sein Bild nicht mehr
 			if (item.IsPatientItem)
 			{
 				image.SetImageBitmap(defaultBitmap);

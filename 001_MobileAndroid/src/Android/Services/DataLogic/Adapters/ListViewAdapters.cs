@@ -107,6 +107,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 			}
 
 			var item = (RecallListItem)FilteredItems.ElementAt(position);
+			image.Tag = null; // ein noch laufendes Laden für den vorigen Eintrag des Views zeigt sein Bild nicht mehr
 			if (item.IsPatientItem)
 			{
 				image.SetImageBitmap(defaultBitmap);
@@ -379,6 +380,12 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 			this.NotifyDataSetChanged();
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			timer.Dispose();
+			base.Dispose(disposing);
+		}
+
 		public override void NotifyDataSetChanged()
 		{
 			context.RunOnUiThread
@@ -426,6 +433,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 			}
 
 			var item = (WaitingListItem)FilteredItems.ElementAt(position);
+			image.Tag = null; // ein noch laufendes Laden für den vorigen Eintrag des Views zeigt sein Bild nicht mehr
 			Color textColor = normalTextColor;
 			if (view.Selected)
 			{

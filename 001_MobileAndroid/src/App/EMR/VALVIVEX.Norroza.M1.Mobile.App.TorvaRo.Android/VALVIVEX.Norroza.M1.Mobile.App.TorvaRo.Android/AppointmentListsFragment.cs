@@ -70,14 +70,14 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
         /// <param name="animationResource">Falls angegeben, wird die Liste zunächst mit einer Animation ausgeblendet, bevor die neuen Daten geladen werden.</param>
         public void LoadAndShowList(AppointmentList appointmentList, DateTime from, DateTime to, int? animationResource)
         {
+            dateFrom = from;
+            dateTo = to;
+
             Task.Factory.StartNew(() =>
                 {
                     AppointmentListItemsResponse response = ServiceFactory.GetInstance().GetAppointmentListItems(
                         ServiceFactory.GetDataServiceConnection(),
                         GlobalContext.CurrentContext.GetServiceCredentials(), appointmentList.Id, from, to);
-                
-                    dateFrom = from;
-                    dateTo = to;
 
                     //sortieren
                     if (!response.ResponseInfo.Failed && response.AppointmentListItems != null)

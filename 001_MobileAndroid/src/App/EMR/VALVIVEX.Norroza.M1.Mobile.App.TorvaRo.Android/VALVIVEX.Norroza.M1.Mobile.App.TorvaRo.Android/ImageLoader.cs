@@ -38,8 +38,9 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
         /// <summary>
         /// Startet den Cross Übergang des aktuellen Bildes im View IMAGEVIEW if current image != null, ansonsten erscheint das Bild mit einem fadeIn
+        /// Ein gemeinsam genutztes Bild (<paramref name="sharedBitmap"/>, z.B. die Silhouette) wird nicht freigegeben.
         /// </summary>
-        public static void StartCrossfadeTransition(Activity context, ImageView view, Drawable end, bool freeResources = false)
+        public static void StartCrossfadeTransition(Activity context, ImageView view, Drawable end, bool freeResources = false, Bitmap sharedBitmap = null)
         {
             if (view == null) throw new ArgumentNullException("view");
             if (context == null) throw new ArgumentNullException("context");
@@ -76,7 +77,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                     view.SetScaleType(ImageView.ScaleType.CenterCrop);
                     crossfader.StartTransition(500);
 
-                    if (oldSource != null && freeResources) // free memory for old
+                    if (oldSource != null && freeResources && oldSource.Bitmap != sharedBitmap) // free memory for old
                     {
                         view.PostDelayed(() =>
                             {
@@ -148,6 +149,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                 Animated = animated,
 		        freeMemory = freeResources2
             };
+            view.Tag = id; // der zuletzt angeforderte Patient gehört zum View
 
             Task.Factory.StartNew(x =>
             {
@@ -170,7 +172,6 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                     imageName = CreateImageName(param.Type, param.Id, createThumbnail);
                     
                     // Prüfen, ob ein passendes Bild im Cache liegt, um den Webserviceaufruf zu vermeiden
-                    param.View.Tag = param.Id;
                     DateTime insertDate;
                     bool imageFromCache = false;
                     if (GlobalContext.CurrentContext.PatientImageCache.TryGet(imageName, w, h, out bmp, out insertDate) && bmp != null)
@@ -242,7 +243,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                         if (param.Animated)
                         {
                             context.RunOnUiThread(() => {
-                                StartCrossfadeTransition(context, param.View, new BitmapDrawable(bmp), param.freeMemory);
+                                StartCrossfadeTransition(context, param.View, new BitmapDrawable(bmp), param.freeMemory, param.DefaultBmp);
                             });
                         }
                         else
@@ -260,7 +261,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                             {
                                 if (param.Animated)
                                 {
-                                    StartCrossfadeTransition(context, param.View, new BitmapDrawable(param.DefaultBmp), param.freeMemory);
+                                    StartCrossfadeTransition(context, param.View, new BitmapDrawable(param.DefaultBmp), param.freeMemory, param.DefaultBmp);
                                 } 
                                 else
                                 {
@@ -270,7 +271,11 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                         });
                     }
                 }
-            }, threadParam).ContinueWith(task => { if (task.IsFaulted) return; });
+            }, threadParam).ContinueWith(task =>
+            {
+                if (task.IsFaulted && defaultImage != null) //Fehler beim Laden - silhouette einblenden
+                    context.RunOnUiThread(() => view.SetImageDrawable(new BitmapDrawable(defaultImage)));
+            });
         }
 
         #endregion

@@ -56,8 +56,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             {
                 var htrans = touchStartX - touchEndX;
                 var vtrans = touchStartY - touchEndY;
-                // analyze only the first gesture
-                if (Math.Abs(htrans) > Math.Abs(vtrans))
+                // analyze only the first gesture; a tap may drift up to the touch slop
+                if (Math.Abs(htrans) > Math.Abs(vtrans) && Math.Abs(htrans) > ViewConfiguration.Get(Context).ScaledTouchSlop)
                 {
                     if (htrans < 0)
                     {

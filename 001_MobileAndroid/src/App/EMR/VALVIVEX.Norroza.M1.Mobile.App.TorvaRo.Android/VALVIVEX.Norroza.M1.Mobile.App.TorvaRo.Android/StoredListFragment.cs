@@ -78,6 +78,13 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             }
         }
 
+        public override void OnDestroyView()
+        {
+            base.OnDestroyView();
+
+            listViewAdapter.Dispose();
+        }
+
         void listView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
             GlobalContext.CurrentContext.SelectedPatientId = GetPatientId(listViewAdapter[e.Position]);

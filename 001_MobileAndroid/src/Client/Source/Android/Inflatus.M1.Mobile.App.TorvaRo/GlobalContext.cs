@@ -319,7 +319,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
         {
             lock (patientFileTypeAccessLock)
             {
-                var connection = this.GetPatientFileTypesDatabaseConnection();
+                using var connection = this.GetPatientFileTypesDatabaseConnection();
 
                 return this.ConvertFrom(connection.Table<PatientFileTypeSetting>().Where(x => x.ConfigurationId == configurationId));
             }
@@ -330,7 +330,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             lock (patientFileTypeAccessLock)
             {
                 var newTypes = this.ConvertFrom(types);
-                var connection = this.GetPatientFileTypesDatabaseConnection();
+                using var connection = this.GetPatientFileTypesDatabaseConnection();
 
                 foreach (var newType in newTypes)
                 {
@@ -345,7 +345,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
         {
             lock (patientFileTypeAccessLock)
             {
-                var connection = this.GetPatientFileTypesDatabaseConnection();
+                using var connection = this.GetPatientFileTypesDatabaseConnection();
                 connection.DropTable<PatientFileTypeSetting>();
                 connection.Commit();
             }
@@ -382,7 +382,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             var target = GraphicsHelper.DecodeResource(
                 context.Resources,
                 Resource.Drawable.otheruserpictureSmall,
-                40, 40);
+                (int)imageSize, (int)imageSize);
 
             if (circleShape)
             {

@@ -53,11 +53,13 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
             tabHotline = ((AppCompatActivity)this.Activity).SupportActionBar.NewTab();
             tabHotline.SetTabListener(this);
+            tabHotline.SetTag(new Java.Lang.String(SERVICE_FRAGMENT));
             ((AppCompatActivity)this.Activity).SupportActionBar.AddTab(tabHotline);
             tabHotline.SetText(Resource.String.information_title_support);
 
             tabHelp = ((AppCompatActivity)this.Activity).SupportActionBar.NewTab();
             tabHelp.SetTabListener(this);
+            tabHelp.SetTag(new Java.Lang.String(HELP_FRAGMENT));
             ((AppCompatActivity)this.Activity).SupportActionBar.AddTab(tabHelp);
             tabHelp.SetText(Resource.String.information_title_help);
 
@@ -105,7 +107,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                     }
                     else
                     {
-                        ft.Add(Resource.Id.contentPane, fragment, SERVICE_FRAGMENT);
+                        ft.Show(fragment);
                     }
                 }
                 else if (tab == tabHelp)
@@ -120,7 +122,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                     }
                     else
                     {
-                        ft.Add(Resource.Id.contentPane, fragment, HELP_FRAGMENT);
+                        ft.Show(fragment);
                     }
                 }
             }

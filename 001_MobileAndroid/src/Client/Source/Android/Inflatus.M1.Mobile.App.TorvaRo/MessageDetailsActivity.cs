@@ -110,7 +110,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                 return;
             }
 
-            if (!DeviceHelper.IsTablet(Activity))
+            if (Activity != null && !DeviceHelper.IsTablet(Activity))
             {
                 SetActionBarTitle(string.Empty);
             }

@@ -104,15 +104,15 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
         private void LoadAndShowData()
         {
             ClearView();
+            if (GlobalContext.CurrentContext.SelectedPractice == null) {
+                return;
+            }
             if (imageProgressBar != null)
             {
                 Activity.RunOnUiThread(() =>
                 {
                     imageProgressBar.Visibility = ViewStates.Visible;
                 });
-            }
-            if (GlobalContext.CurrentContext.SelectedPractice == null) {
-                return;
             }
             Task<TaskData>.Factory.StartNew(() => {
                 TaskData data = new TaskData();
@@ -124,6 +124,9 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                 data.end = end;
                 return data;
             }).ContinueWith((task) => {
+                if (Activity == null) {
+                    return;
+                }
                 if (imageProgressBar != null)
                 {
                     Activity.RunOnUiThread(() =>
@@ -140,6 +143,10 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                     {
                         return;
                     }
+                }
+                else
+                {
+                    return;
                 }
                 var benefitsResponse = task.Result.response;
                 var start = task.Result.start;
@@ -175,8 +182,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                     });
                 }
                 if (chartView != null) {
-                    series.Data = group;
                     Activity.RunOnUiThread(() => {
+                        series.Data = group;
                         chartView.Update();
                     });
                 }

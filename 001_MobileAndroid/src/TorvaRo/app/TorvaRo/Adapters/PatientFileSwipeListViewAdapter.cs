@@ -149,10 +149,13 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 
 			if(item.Attributes != null)
 			{
-				if (item.Attributes.Deletable)
+				Control.SetVisibility(imgDeleteLabel, ViewStates.Visible);
+				Control.SetVisibility(imgEditLabel, ViewStates.Visible);
+
+				if (!item.Attributes.Deletable)
 					Control.SetImageDrawable(imgDeleteLabel, null);
 
-				if (item.Attributes.Editable)
+				if (!item.Attributes.Editable)
 					Control.SetImageDrawable(imgEditLabel, null);
 			}
 			else

@@ -298,7 +298,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
         {
             get
             {
-                return true;
+                return false;
             }
         }
     }

@@ -68,8 +68,9 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
                 this.fragmentPagerAdapter = new SimpleFragmentPagerAdapter(pagerInfos, this.Activity.SupportFragmentManager);
             }
-            catch
+            catch (System.Exception ex)
             {
+                HandleException(ex);
             }
 
             this.viewPager.Adapter = this.fragmentPagerAdapter;
