@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.Views;
@@ -41,6 +42,13 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 		public static void Shows(string text)
 		{
 			Assert.True(Device.WaitUntil(() => Device.Screen().Contains(text), 30000), "The screen does not show " + text + Environment.NewLine + Device.Screen());
+		}
+
+		/// <summary>The number of the shown list row with the text.</summary>
+		public static int RowOf(string text)
+		{
+			var row = Device.Screen().Split('\n').Select(x => x.Trim()).First(x => x.StartsWith("[") && x.Contains(text));
+			return int.Parse(row.Substring(1, row.IndexOf(']') - 1));
 		}
 
 		/// <summary>The launcher screen (on a data folder of its own, if one is named); the Life ID and server go in through the eService settings, then user and password.</summary>

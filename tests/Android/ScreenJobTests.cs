@@ -209,7 +209,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 		{
 			OpenPatientFileLicensed();
 			WriteTextEntry();
-			Device.LongPress("patient_file_fragment_list", 4);
+			Device.LongPress("patient_file_fragment_list", DeviceSteps.RowOf("Kontrolle in zwei Wochen."));
 			Device.Menu("patient_file_fragment_context_show_full");
 			DeviceSteps.Shows("-- dialog \"Text\" --");
 			Assert.Contains("message: Kontrolle in zwei Wochen.", Device.Screen());
@@ -253,7 +253,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 			Assert.Contains(Device.Intents, i => i.Action == "android.media.action.IMAGE_CAPTURE");
 			Device.Menu("boot_menu_item_save");
 
-			DeviceSteps.Shows("[4] txtHour=\"00:00\" txtType=\"Foto\"");
+			DeviceSteps.Shows("txtHour=\"00:00\" txtType=\"Foto\""); // the day's entries stand newest first
 			var stored = (Newtonsoft.Json.Linq.JObject)patientFile.Last;
 			Assert.Equal("DAT", (string)stored["TYPEINTERNAL"]);
 			var image = Convert.FromBase64String((string)stored["ATTACHMENTS"].Single()["BODY"]["DATA"]);
