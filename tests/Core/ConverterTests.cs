@@ -116,6 +116,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.Core
         [InlineData(@"{""IsFaulted"":true,""ErrorCode"":401,""Error"":{""InternalMessage"":""wrong password"",""UserMessage"":""Anmeldung fehlgeschlagen""},""DATA"":null}", ErrorCode.E401_Unauthorized)]
         [InlineData(@"{""IsFaulted"":true,""ErrorCode"":""450"",""Error"":{""InternalMessage"":null,""UserMessage"":""Anmeldung fehlgeschlagen""}}", ErrorCode.E400_Bad_Request)]
         [InlineData(@"{""IsFaulted"":true,""Error"":{""InternalMessage"":""x"",""UserMessage"":""Anmeldung fehlgeschlagen""},""DATA"":{""APPOINTMENTLISTS"":[{""ID"":1}]}}", ErrorCode.E400_Bad_Request)]
+        [InlineData(@"{""IsFaulted"":true,""ErrorCode"":500,""Error"":{""UserMessage"":""Anmeldung fehlgeschlagen""}}", ErrorCode.E500_Internal_Server_Error)]
+        [InlineData(@"{""IsFaulted"":true,""ErrorCode"":500,""Error"":{""InternalMessage"":{""Code"":7},""UserMessage"":""Anmeldung fehlgeschlagen""}}", ErrorCode.E500_Internal_Server_Error)]
         public void ErrorEnvelope_GivesFailedResponseWithoutPayload(string json, ErrorCode expected)
         {
             var response = Converter.JsonToAppointmentListsResponse(JObject.Parse(json));
@@ -124,6 +126,29 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.Core
             Assert.Equal(expected, response.ResponseInfo.ErrorCode);
             Assert.Equal("Anmeldung fehlgeschlagen", response.ResponseInfo.Error.UserMessage);
             Assert.Null(response.AppointmentLists);
+        }
+
+        [Fact]
+        public void DataWithoutPatientOrImage_GivesResponseWithoutThem()
+        {
+            var patient = Converter.JsonToPatientInfoResponse(Ok(@"{""PATIENT"":null}"), TimeZoneInfo.Local);
+            Assert.False(patient.ResponseInfo.Failed);
+            Assert.Null(patient.Patient);
+
+            Assert.Null(Converter.JsonToPatientImageResponse(Ok(@"{""PATIENTIMAGE"":null}")).Image);
+            Assert.Null(Converter.JsonToPatientImageResponse(Ok(@"{}")).Image);
+            Assert.Null(Converter.JsonToUserImageResponse(Ok(@"{}")).Image);
+            Assert.Equal(new byte[] { 1, 2, 3 }, Converter.JsonToUserImageResponse(Ok(@"{""EMPLOYEEIMAGE"":""AQID""}")).Image);
+        }
+
+        [Fact]
+        public void ReadObject_ConvertsTheTokenToTheTypeAsked()
+        {
+            Assert.Equal(42, Response.ReadObject<int>((JToken)new JValue(42)));
+            Assert.Equal("Meier", Response.ReadObject<string>((JToken)new JValue("Meier")));
+            var data = JObject.Parse(@"{""ID"":1}");
+            Assert.Same(data, Response.ReadObject<JObject>(data));
+            Assert.Null(Response.ReadObject<JArray>(data));
         }
     }
 }

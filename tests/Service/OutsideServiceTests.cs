@@ -75,6 +75,13 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.Service
         }
 
         [Fact]
+        public void NewsChannelWithoutAValidAddressIsNotLoaded()
+        {
+            Assert.Null(RssDocument.TryLoad("Praxis-Nachrichten"));
+            Assert.Null(RssDocument.TryLoad((string)null));
+        }
+
+        [Fact]
         public void ServicePartnersForPostalCodes()
         {
             var proxy = new VspDataServiceProxy.VspDataServiceProxy();

@@ -41,7 +41,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel
             }
             try
             {
-                return (TType)(object)obj;
+                return obj is TType ? (TType)(object)obj : obj.ToObject<TType>();
             }
             catch (Exception ex)
             {

@@ -128,7 +128,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Rss
 
 		public static RssDocument TryLoad(string uriString, ICredentials proxyCredentials)
 		{
-			return TryLoad(new Uri(uriString), proxyCredentials);
+			Uri uri;
+			return Uri.TryCreate(uriString, UriKind.Absolute, out uri) ? TryLoad(uri, proxyCredentials) : null;
 		}
 
 		public static RssDocument TryLoad(Uri uri)

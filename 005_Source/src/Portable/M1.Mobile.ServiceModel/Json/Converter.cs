@@ -265,7 +265,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
             if (errorObject != null)
             {
                 var tempVal = errorObject.GetValue("InternalMessage") as JValue;
-                if (tempVal.Value == null)
+                if (tempVal == null || tempVal.Value == null)
                 {
                     response.ResponseInfo.Error.InternalMessage = null;
                 }
@@ -274,7 +274,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                     response.ResponseInfo.Error.InternalMessage = tempVal.ToString();
                 }
                 tempVal = errorObject.GetValue("UserMessage") as JValue;
-                if (tempVal.Value == null)
+                if (tempVal == null || tempVal.Value == null)
                 {
                     response.ResponseInfo.Error.UserMessage = null;
                 }
@@ -369,7 +369,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                     {
                         base64ImgString = response.ResponseInfo.Data;
                     }
-                    var base64ImgBin = Convert.FromBase64String(base64ImgString);
+                    var base64ImgBin = base64ImgString == null ? null : Convert.FromBase64String(base64ImgString);
                     ((PatientImageResponse)response).Image = base64ImgBin;
                 }
             }
@@ -714,6 +714,10 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                 else
                 {
                     jobjectDate = tempJObject;
+                }
+                if (jobjectDate == null)
+                {
+                    return (PatientInfoResponse)response;
                 }
                 PatientInfo patientInfo = new PatientInfo();
                 patientInfo.Id = jobjectDate.Value<long>("ID");
@@ -1086,14 +1090,14 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
         public static JArray PatientFileToJson(IEnumerable<PatientFileEntry> items, TimeZoneInfo serverTimeZone, DateTimeHandling targetDateTimeFormat)
         {
             JArray result = new JArray();
-            Parallel.ForEach(items, entry =>
+            foreach (var entry in items)
             {
                 JObject jObject = PatientFileToJson(entry, serverTimeZone, targetDateTimeFormat);
                 lock (result)
                 {
                     result.Add(jObject);
                 }
-            });
+            }
             return result;
         }//end PatientFileToJson
         public static JObject PatientFileToJson(PatientFileEntry item, TimeZoneInfo serverTimeZone, DateTimeHandling targetTimeFormat)
@@ -1323,7 +1327,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                     {
                         base64ImgString = response.ResponseInfo.Data;
                     }
-                    var base64ImgBin = Convert.FromBase64String(base64ImgString);
+                    var base64ImgBin = base64ImgString == null ? null : Convert.FromBase64String(base64ImgString);
                     ((UserImageResponse)response).Image = base64ImgBin;
                 }
             }

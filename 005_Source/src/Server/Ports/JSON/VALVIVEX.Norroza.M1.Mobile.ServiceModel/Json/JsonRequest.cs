@@ -58,9 +58,9 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
 
         public void ClearParameterValues()
         {
-            foreach (var param in PARAMETER)
+            foreach (var key in new List<string>(PARAMETER.Keys))
             {
-                PARAMETER[param.Key] = null;
+                PARAMETER[key] = null;
             }
         }
 
