@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using EServiceProxy;
 using Newtonsoft.Json.Linq;
 using VALVIVEX.Norroza.M1.Mobile.ServiceModel;
 using Xunit;
@@ -82,6 +84,20 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.Core
             Assert.Equal(JTokenType.Null, p["ConfigurationId"].Type);
             Assert.Equal("20161231", (string)p["Datefrom"]);
             Assert.Equal("20170101", (string)p["Dateto"]);
+        }
+
+        [Theory]
+        [InlineData("lifeid=9412345", "test.service.example")]
+        [InlineData("server=;lifeid=7012345", "de.service.example")]
+        [InlineData("server=127.0.0.1:8443;lifeid=9212345", "127.0.0.1:8443")]
+        public void Connection_WithoutServerUsesTheServerOfItsLifeId(string connectionString, string server)
+        {
+            var connection = new EServiceConnection { ConnectionString = connectionString };
+
+            var url = typeof(EServiceConnection).GetMethod("GetBaseUrl", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(connection, new object[] { "Security/ParticipantService" });
+
+            Assert.Equal("https://" + server + "/Security/ParticipantService", url);
         }
 
         [Fact]

@@ -107,6 +107,38 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.Service
         }
 
         [Fact]
+        public void ConnectionsToTwoPracticesSendToTheirOwnPractice()
+        {
+            var first = fixture.Connect();
+            first.OpenSession();
+            var data = fixture.Server.Data;
+            string lifeId, practiceUid;
+            lock (data.Gate)
+            {
+                lifeId = data.LifeId;
+                practiceUid = data.PracticeUid;
+                data.Root["lifeId"] = "9400001";
+                data.Root["practiceUid"] = "second-practice";
+            }
+            try
+            {
+                new EServiceConnection() { ConnectionString = "server=" + fixture.Server.Server + ";lifeid=9400001" }.OpenSession();
+            }
+            finally
+            {
+                lock (data.Gate)
+                {
+                    data.Root["lifeId"] = lifeId;
+                    data.Root["practiceUid"] = practiceUid;
+                }
+            }
+
+            var response = new EServiceProxy.EServiceProxy().Activate(first, "test-device", "test device", new[] { "92" });
+
+            Assert.False(response.ResponseInfo.Failed);
+        }
+
+        [Fact]
         public void UnknownLifeIdEndsInAnAuthenticationError()
         {
             var context = fixture.CreateContext();

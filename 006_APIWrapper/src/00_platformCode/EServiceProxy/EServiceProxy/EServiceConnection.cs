@@ -32,7 +32,7 @@ namespace EServiceProxy
 	public class EServiceConnection : IServiceConnection
 	{
 		public const string DefaultServer = "de.service.example";
-		private static string practiceUID = null;
+		private string practiceUID = null;
 
 		private static CookieContainer _cookieContainer = null;
 		private static object padlock = new object();
@@ -342,6 +342,7 @@ namespace EServiceProxy
 						response = tRequest.Result as HttpWebResponse;
 					else
 					{
+						request.Abort();
 						throw new VALVIVEX.Norroza.M1.Mobile.ServiceModel.TimeoutException();
 					}
 				}
@@ -366,6 +367,7 @@ namespace EServiceProxy
 					isAuthenticationRequest = true;
                     TraceLine("eService requests authentication");
 					String path = response.Headers[this.authHeader];
+					response.Dispose();
 					string requestData = string.Format("app_id={0}&app_version={1}&app_platform={2}&locale={3}&device_id=-", app_id, app_version, app_platform, locale);
 					var post = System.Text.Encoding.UTF8.GetBytes(requestData);
 					request = this.CreateRequest(path, post, "application/x-www-form-urlencoded");
@@ -575,6 +577,8 @@ namespace EServiceProxy
 		private string GetBaseUrl(string serviceName)
 		{
 			string server = EServiceConnection.ConnectionParameter.GetServerFromConnectionString(this.ConnectionString);
+			if (string.IsNullOrWhiteSpace(server))
+				server = GetServerSuggestionForId(EServiceConnection.ConnectionParameter.GetLifeIdFromConnectionString(this.ConnectionString));
 			return string.Format("{0}://{1}/{2}", protocoll, server, serviceName);
 		}
 
