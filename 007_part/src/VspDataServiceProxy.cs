@@ -50,6 +50,7 @@ namespace VspDataServiceProxy
             {
                 if (!Task.WaitAll(new Task[] { t }, timeout))
                 {
+                    req.Abort();
                     throw new VALVIVEX.Norroza.M1.Mobile.ServiceModel.TimeoutException();
                 }
             }
@@ -149,9 +150,10 @@ namespace VspDataServiceProxy
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                voidResponse.ResponseInfo.ErrorCode = ErrorCode.E500_Internal_Server_Error;
+                voidResponse.ResponseInfo.Error.InternalMessage = ex.Message;
             }
 
             ((VspDataResponse)voidResponse).VspData = Randomize(entryList).ToArray();
