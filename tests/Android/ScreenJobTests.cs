@@ -2,6 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using Android.Graphics;
+using Android.Widget;
 using EService;
 using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo;
 using VALVIVEX.Norroza.M1.Mobile.ClientModel;
@@ -258,6 +262,104 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 			Assert.Equal("DAT", (string)stored["TYPEINTERNAL"]);
 			var image = Convert.FromBase64String((string)stored["ATTACHMENTS"].Single()["BODY"]["DATA"]);
 			Assert.Equal(new byte[] { 0xFF, 0xD8 }, image.Take(2));
+		}
+
+		[Fact]
+		public void TimespanChosenWhileNoPatientIsSelectedKeepsTheScreen()
+		{
+			DeviceSteps.LogInToMainScreen(fixture);
+			DeviceSteps.OpenFirstPatient();
+			Device.Tap("buttonMedicalData");
+			Device.RunOnMainThread(() => GlobalContext.CurrentContext.SelectedPatientId = null);
+
+			Device.Tap("textViewTime");
+			Device.Tap("positive");
+
+			Assert.Empty(Device.Crashes);
+			Assert.IsType<PatientDetailsActivity>(Device.CurrentActivity);
+		}
+
+		[Fact]
+		public void RepeatedImageLoadsIntoOneViewKeepTheSilhouette()
+		{
+			DeviceSteps.LogInToMainScreen(fixture);
+			var activity = Device.CurrentActivity;
+			var silhouette = Bitmap.CreateBitmap(40, 40, Bitmap.Config.Argb8888);
+			ImageView view = null;
+			Device.RunOnMainThread(() => view = new ImageView(activity));
+
+			for (var i = 0; i < 3; i++)
+			{
+				// a patient the practice does not have: each load shows the silhouette, freeing what the view showed before
+				Device.RunOnMainThread(() => ImageLoader.LoadImage(activity, ImageLoader.ImageType.Patient, 999999, null, false, view, silhouette, 40, 40, true, true));
+				Device.WaitIdle();
+			}
+
+			Assert.False(silhouette.IsRecycled);
+		}
+
+		[Fact]
+		public void InfoTabsShowTheirPagesOneAtATime()
+		{
+			DeviceSteps.LogInToMainScreen(fixture);
+			Device.RunOnMainThread(() => ((MainActivity)Device.CurrentActivity).SupportFragmentManager.BeginTransaction().Replace(Resource.Id.contentFrame, new InfoFragment2()).Commit());
+			Device.WaitIdle();
+
+			Device.Tab(1);
+			Device.Tab(0);
+
+			var screen = Device.Screen();
+			Assert.Empty(Device.Crashes);
+			Assert.Contains("serviceInfoTextView", screen);
+			Assert.DoesNotContain("helpTextView", screen);
+		}
+
+		[Fact]
+		public void PatientFileOpenedWithoutAParentGoesUpToTheMainScreen()
+		{
+			DeviceSteps.LogInToMainScreen(fixture);
+			Device.RunOnMainThread(() => PatientFileActivity.NavigateTo(Device.CurrentActivity));
+			DeviceSteps.Shows("== PatientFileActivity");
+
+			Device.Up();
+
+			Assert.Empty(Device.Crashes);
+			Assert.IsType<MainActivity>(Device.CurrentActivity);
+		}
+
+		[Fact]
+		public void TabletNewsShowsOneMessagePaneAfterAnotherScreen()
+		{
+			Device.Configure(true, true);
+			DeviceSteps.LogInToMainScreen(fixture, dataPath);
+			Device.Item("drawerMenu", 3);
+			DeviceSteps.Shows("ListView: ListView 4 rows");
+			Device.Item("ListView", 1);
+			Device.Item("drawerMenu", 6);
+			DeviceSteps.Shows("== OptionsActivity");
+
+			Device.Back();
+
+			DeviceSteps.Shows("textViewHeader: TextView \"Praxis zwischen den Feiertagen geöffnet\"");
+			Assert.Single(Regex.Matches(Device.Screen(), "textViewHeader:"));
+			Assert.Empty(Device.Crashes);
+		}
+
+		[Fact]
+		public void ClosedWaitingListStopsItsRefreshTimer()
+		{
+			DeviceSteps.LogInToMainScreen(fixture);
+			DeviceSteps.Shows("[1] + groupName=\"Wartezimmer\" itemCount=\"4\"");
+			Device.Item("drawerMenu", 1);
+			Device.Item("drawerMenu", 2);
+			DeviceSteps.Shows("list: ListView 3 rows");
+			var adapter = ((ListView)Device.FindView("list")).Adapter;
+			var timer = (System.Threading.Timer)adapter.GetType().GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adapter);
+
+			Device.Item("drawerMenu", 5);
+			DeviceSteps.Shows("ListView: ListView 4 rows");
+
+			Assert.False(timer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite)); // false: the timer is disposed
 		}
 	}
 }

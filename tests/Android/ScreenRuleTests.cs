@@ -1,9 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Android.App;
 using Android.Graphics;
+using Android.Views;
 using Android.Widget;
 using EServiceProxy;
 using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo;
@@ -11,6 +13,7 @@ using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters;
 using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Helper;
 using VALVIVEX.Norroza.M1.Mobile.ClientModel;
 using VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools;
+using VALVIVEX.Norroza.M1.Mobile.ServiceModel;
 using VALVIVEX.Norroza.M1.Mobile.Tests.Service;
 using Xunit;
 using Device = Android.Host.Device;
@@ -104,6 +107,106 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 			{
 				Directory.Delete(folder, true);
 			}
+		}
+
+		[Fact]
+		public void SwipeRowShowsTheLabelsOfTheActionsTheEntryAllows()
+		{
+			var host = HostActivity.Start();
+			var entries = new[] { new PatientFileEntry { Id = 1, TypeName = "Text", Text = "Kontrolle", Attributes = new PatientFileEntryAttributes { Deletable = true, Editable = false } } };
+			PatientFileSwipeListViewAdapter adapter = null;
+			host.Show(context => new ListView(context) { Adapter = adapter = new PatientFileSwipeListViewAdapter((Activity)context, entries, false) }, Resource.Id.list);
+
+			Android.Graphics.Drawables.Drawable delete = null, edit = null;
+			Device.RunOnMainThread(() =>
+			{
+				var row = adapter.GetView(0, null, null);
+				delete = row.FindViewById<ImageView>(Resource.Id.imgSwipeDeleteLabel).Drawable;
+				edit = row.FindViewById<ImageView>(Resource.Id.imgSwipeEditLabel).Drawable;
+			});
+
+			Assert.NotNull(delete);
+			Assert.Null(edit);
+		}
+
+		[Fact]
+		public void RecycledAppointmentRowForgetsThePatientWhoseImageItAwaited()
+		{
+			var host = HostActivity.Start();
+			GlobalContext.CurrentContext.PatientImageCache.AddOrUpdate("patient_small_1001", Bitmap.CreateBitmap(40, 40, Bitmap.Config.Argb8888), TimeSpan.FromDays(1));
+			var items = new[]
+			{
+				new AppointmentListItem { Id = 1, PatientId = 1001, Forename = "Erika", Surname = "Mustermann", Appointment = DateTime.Today.AddHours(8.5), PatientImageUpdate = DateTime.Today.AddDays(-1) },
+				new AppointmentListItem { Id = 2, Comment = "Rückruf Labor", Appointment = DateTime.Today.AddHours(9) }
+			};
+			AppointmentListListViewAdapter adapter = null;
+			host.Show(context => new ListView(context) { Adapter = adapter = new AppointmentListListViewAdapter((Activity)context, items) }, Resource.Id.list);
+
+			Java.Lang.Object patientTag = null, taskTag = null;
+			Device.RunOnMainThread(() =>
+			{
+				var row = adapter.GetView(0, null, null);
+				patientTag = row.FindViewById<ImageView>(Resource.Id.image).Tag;
+				taskTag = adapter.GetView(1, row, null).FindViewById<ImageView>(Resource.Id.image).Tag;
+			});
+			Device.WaitIdle();
+
+			Assert.Equal("1001", patientTag.ToString());
+			Assert.Null(taskTag);
+		}
+
+		[Fact]
+		public void TapThatDriftsAPixelClicksTheRowOfTheDayList()
+		{
+			var host = HostActivity.Start();
+			var items = new[] { new AppointmentListItem { Id = 1, PatientId = 1001, Forename = "Erika", Surname = "Mustermann", Appointment = DateTime.Today.AddHours(8.5) } };
+			var list = host.Show(context => new MyListView(context) { Adapter = new AppointmentListListViewAdapter((Activity)context, items) }, Resource.Id.list);
+			var clicked = -1;
+			var flings = 0;
+			list.ItemClick += (sender, e) => clicked = e.Position;
+			list.OnFling += (sender, e) => flings++;
+			var create = typeof(MotionEvent).GetMethod("Create", BindingFlags.NonPublic | BindingFlags.Static);
+			Action<float, float, bool> touch = (startX, endX, tap) => Device.RunOnMainThread(() =>
+			{
+				list.OnTouchEvent((MotionEvent)create.Invoke(null, new object[] { MotionEventActions.Down, startX, 1f, false, false }));
+				list.OnTouchEvent((MotionEvent)create.Invoke(null, new object[] { MotionEventActions.Up, endX, 1f, tap, false }));
+			});
+
+			touch(100, 101, true);
+			Assert.Equal((0, 0), (clicked, flings));
+
+			touch(600, 100, false);
+			Assert.Equal(1, flings);
+		}
+
+		[Fact]
+		public void FragmentWithoutAnActivityLoadsTheSymbolsAndTakesAFailedResponse()
+		{
+			HostActivity.Start();
+			GlobalContext.CurrentContext.Symbols = null;
+			var response = new PatientInfoResponse();
+			response.ResponseInfo.ErrorCode = ErrorCode.E500_Internal_Server_Error;
+
+			var handled = false;
+			Device.RunOnMainThread(() => handled = new FragmentBase().HandleResponseError(response));
+
+			Assert.Empty(Device.Crashes);
+			Assert.True(handled);
+			Assert.NotNull(GlobalContext.CurrentContext.Symbols);
+		}
+
+		[Fact]
+		public void FileTypeStoreLeavesNoDatabaseOpen()
+		{
+			HostActivity.Start();
+			var types = new[] { new PatientFileType { ConfigurationId = 7, Type = "A", TypeInternal = "A", TypeName = "Anamnese", OrderNr = 1, Visible = true } };
+
+			GlobalContext.CurrentContext.PersistPatientFilesTypes(types);
+			var stored = GlobalContext.CurrentContext.GetPatientFilesTypes(7);
+			GlobalContext.CurrentContext.ResetPatientFilesTypes();
+
+			Assert.Equal("Anamnese", stored.Single().TypeName);
+			Assert.DoesNotContain(new DirectoryInfo("/proc/self/fd").GetFiles(), fd => (fd.LinkTarget ?? "").EndsWith("patientfileTypes.db3"));
 		}
 
 		[Fact]
