@@ -50,7 +50,6 @@ namespace VspDataServiceProxy
             {
                 if (!Task.WaitAll(new Task[] { t }, timeout))
                 {
-                    req.Abort();
                     throw new VALVIVEX.Norroza.M1.Mobile.ServiceModel.TimeoutException();
                 }
             }

@@ -342,7 +342,6 @@ namespace EServiceProxy
 						response = tRequest.Result as HttpWebResponse;
 					else
 					{
-						request.Abort();
 						throw new VALVIVEX.Norroza.M1.Mobile.ServiceModel.TimeoutException();
 					}
 				}
