@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using VALVIVEX.Norroza.M1.Mobile.ClientModel;
+using VALVIVEX.Norroza.M1.Mobile.ClientModel.Statistic;
 using VALVIVEX.Norroza.M1.Mobile.ServiceModel;
 using VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json;
 using Xunit;
@@ -110,6 +112,48 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.Core
             Assert.Equal(("01234567", "Ramipril 5mg", "Hypertonie"), (medication.PZN, medication.Drug, medication.Reason));
             Assert.Equal(new DateTime(2014, 3, 1), medication.MedicationStart);
             Assert.Null(medication.MedicationEnd);
+        }
+
+        [Fact]
+        public void StatisticModel_IsFilledFromItsJsonMapping()
+        {
+            var info = JsonConvert.DeserializeObject<StatisticInfo>(@"{""ID"":""termine"",""NAME"":""Termine je Liste"",
+                ""FILTER"":{""DATE_RANGES"":[{""ID"":""zeitraum"",""LABEL"":""Zeitraum"",""MIN_VALUE"":null,""MAX_VALUE"":null}],
+                    ""DROPDOWNS"":[{""ID"":""liste"",""LABEL"":""Liste"",""VALUES"":[{""DISPLAY"":""Sprechstunde"",""VALUE"":""1""}]}],
+                    ""CUSTOM_RANGES"":[{""ID"":""alter"",""LABEL"":""Alter"",""LEFT_LABEL"":""von"",""LEFT_VALUES"":[],""RIGHT_LABEL"":""bis"",""RIGHT_VALUES"":[]}]},
+                ""OPTIONS"":{""TOGGLES"":[{""ID"":""gesamt"",""LABEL"":""Gesamt""}],""DROPDOWNS"":null}}");
+            var settings = JsonConvert.DeserializeObject<StatisticSettings>(@"{""ID"":""termine"",
+                ""FILTER"":{""DATE_RANGES"":[{""ID"":""zeitraum"",""FROM"":""2026-12-04T00:00:00"",""TO"":null}],""DROPDOWNS"":[{""ID"":""liste"",""VALUE"":""1""}],
+                    ""CUSTOM_RANGES"":[{""ID"":""alter"",""LEFT_VALUE"":""0"",""RIGHT_VALUE"":""18""}]},
+                ""OPTIONS"":{""TOGGLES"":[{""ID"":""gesamt"",""VALUE"":true}],""DROPDOWNS"":[{""ID"":""gruppe"",""VALUE"":""arzt""}]}}");
+            var written = new StatisticData { Id = "termine" };
+            written.Presenter.AddTablePresenter("table");
+            written.Presenter.AddChartPresenter("chart");
+            var data = JObject.FromObject(written).ToObject<StatisticData>();
+            var tables = new TableCollection();
+            tables.AddTable(new Table { PresenterId = "table", Columns = new TableColumn[0], Rows = new TableRow[0] });
+            tables = JObject.FromObject(tables).ToObject<TableCollection>();
+
+            Assert.Equal(("zeitraum", "Sprechstunde", "von"), (info.Filter.DateRanges.Single().Id, info.Filter.Dropdowns.Single().Values.Single().Display, info.Filter.CustomRanges.Single().LeftLabel));
+            Assert.Equal("gesamt", info.Options.Toggles.Single().Id);
+            Assert.Empty(info.Options.Dropdowns);
+            Assert.Equal(new DateTime(2026, 12, 4), settings.Filter.DateRanges.Single().From);
+            Assert.Equal(("1", "18"), (settings.Filter.Dropdowns.Single().Value, settings.Filter.CustomRanges.Single().RightValue));
+            Assert.True(settings.Options.Toggles.Single().Value);
+            Assert.Equal("arzt", settings.Options.Dropdowns.Single().Value);
+            Assert.Equal(("table", "chart"), (data.Presenter.TablePresenter.Single().Id, data.Presenter.ChartPresenter.Single().Id));
+            Assert.Equal("table", tables.Tables.Single().PresenterId);
+        }
+
+        [Fact]
+        public void Benefit_WithoutTheInvalidFlag()
+        {
+            var json = JObject.FromObject(new Benefit { Id = 8001, F5001 = "03000" });
+            json["INVALID"] = JValue.CreateNull();
+
+            var benefit = json.ToObject<Benefit>();
+
+            Assert.Equal((8001L, "03000"), (benefit.Id, benefit.F5001));
         }
 
         [Theory]

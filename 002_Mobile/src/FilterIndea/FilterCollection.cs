@@ -14,17 +14,17 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel.Statistic.Filter
         [Changelog(1, null)]
         [ElementDocumentation("Collection of all date-range filter")]
         [JsonProperty("DATE_RANGES", Required = Required.AllowNull)]
-        public DateRangeFilter[] DateRanges { get { return _dateRanges.ToArray(); } }
+        public DateRangeFilter[] DateRanges { get { return _dateRanges.ToArray(); } private set { _dateRanges = new List<DateRangeFilter>(value ?? new DateRangeFilter[0]); } }
 
         [Changelog(1, null)]
         [ElementDocumentation("Collection of all custom filter")]
         [JsonProperty("DROPDOWNS", Required = Required.AllowNull)]
-        public DropdownFilter[] Dropdowns { get { return _dropdowns.ToArray(); } }
+        public DropdownFilter[] Dropdowns { get { return _dropdowns.ToArray(); } private set { _dropdowns = new List<DropdownFilter>(value ?? new DropdownFilter[0]); } }
 
         [Changelog(1, null)]
         [ElementDocumentation("Collection of all custom-range filter")]
         [JsonProperty("CUSTOM_RANGES", Required = Required.AllowNull)]
-        public CustomRangeFilter[] CustomRanges { get { return _customRanges.ToArray(); } }
+        public CustomRangeFilter[] CustomRanges { get { return _customRanges.ToArray(); } private set { _customRanges = new List<CustomRangeFilter>(value ?? new CustomRangeFilter[0]); } }
 
         private List<DateRangeFilter> _dateRanges = new List<DateRangeFilter>();
         private List<DropdownFilter> _dropdowns = new List<DropdownFilter>();

@@ -64,7 +64,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel
         /// </value>
         [Changelog(1)]
         [ElementDocumentation("Undocumented. Not used")]
-        [JsonProperty("INVALID", Required = Required.AllowNull)]
+        [JsonProperty("INVALID", Required = Required.AllowNull, NullValueHandling = NullValueHandling.Ignore)]
         public Boolean Invalid { get; set; }
 
         /// <summary>

@@ -81,7 +81,7 @@ If the system does not support patient/user images, it is recommended to set thi
         {
             EmployeeRole type = EmployeeRole.Other;
 
-            if (Enum.TryParse<EmployeeRole>(value.ToString(), out type))
+            if (Enum.TryParse<EmployeeRole>(value.ToString(), out type) && Enum.IsDefined(typeof(EmployeeRole), type))
                 return type;
             else
                 return EmployeeRole.Other;

@@ -18,7 +18,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel.Statistic
         [JsonProperty(PropertyName="TABLES", Required=Required.Always)]
         [ElementDocumentation("Collection data tables")]
         [Changelog(1)]
-        public Table[] Tables { get { return _tables.ToArray(); } }
+        public Table[] Tables { get { return _tables.ToArray(); } private set { _tables = new List<Table>(value); } }
 
         private List<Table> _tables = new List<Table>();
 

@@ -25,6 +25,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel.Statistic.Filter
         public DateRangeData[] DateRanges
         {
             get { return _dateRanges.ToArray(); }
+            private set { _dateRanges = new List<DateRangeData>(value ?? new DateRangeData[0]); }
         }
         /// <summary>
         /// Data of all custom filter
@@ -35,6 +36,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel.Statistic.Filter
         public DropdownData[] Dropdowns
         {
             get { return _dropdowns.ToArray(); }
+            private set { _dropdowns = new List<DropdownData>(value ?? new DropdownData[0]); }
         }
 
         /// <summary>
@@ -46,6 +48,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel.Statistic.Filter
         public CustomRangeData[] CustomRanges
         {
             get { return _customRanges.ToArray(); }
+            private set { _customRanges = new List<CustomRangeData>(value ?? new CustomRangeData[0]); }
         }
 
         /// <summary>

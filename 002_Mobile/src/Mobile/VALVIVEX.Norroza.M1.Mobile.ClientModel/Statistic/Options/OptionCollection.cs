@@ -24,6 +24,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel.Statistic.Options
         public ToggleOption[] Toggles
         {
             get { return _toggles.ToArray(); }
+            private set { _toggles = new List<ToggleOption>(value ?? new ToggleOption[0]); }
         }
 
         /// <summary>
@@ -36,6 +37,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel.Statistic.Options
         public DropdownOption[] Dropdowns
         {
             get { return _dropdowns.ToArray(); }
+            private set { _dropdowns = new List<DropdownOption>(value ?? new DropdownOption[0]); }
         }
 
         /// <summary>

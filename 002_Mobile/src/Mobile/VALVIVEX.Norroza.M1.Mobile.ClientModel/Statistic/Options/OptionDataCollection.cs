@@ -23,6 +23,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel.Statistic.Options
         public ToggleData[] Toggles
         {
             get { return _toggles.ToArray(); }
+            private set { _toggles = new List<ToggleData>(value ?? new ToggleData[0]); }
         }
 
         /// <summary>
@@ -34,6 +35,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel.Statistic.Options
         public DropdownData[] Dropdowns
         {
             get { return _dropdowns.ToArray(); }
+            private set { _dropdowns = new List<DropdownData>(value ?? new DropdownData[0]); }
         }
 
         /// <summary>

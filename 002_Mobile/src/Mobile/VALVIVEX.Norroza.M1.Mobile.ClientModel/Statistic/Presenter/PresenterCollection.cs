@@ -23,6 +23,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel.Statistic.Presenter
         public TablePresenter[] TablePresenter
         {
             get { return _tablePresenter.ToArray(); }
+            private set { _tablePresenter = new List<TablePresenter>(value ?? new TablePresenter[0]); }
         }
 
         /// <summary>
@@ -34,6 +35,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel.Statistic.Presenter
         public ChartPresenter[] ChartPresenter
         {
             get { return _chartPresenter.ToArray(); }
+            private set { _chartPresenter = new List<ChartPresenter>(value ?? new ChartPresenter[0]); }
         }
 
         /// <summary>
