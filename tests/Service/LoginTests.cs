@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using EServiceProxy;
 using VALVIVEX.Norroza.M1.Mobile.ClientModel;
@@ -121,6 +122,18 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.Service
             Assert.Null(e.Response);
             Assert.IsType<AuthenticationException>(failedTask.Exception.InnerException);
             Assert.Equal(ActivationState.Unknown, context.GetActivationState(ApplicationModule.Patients));
+        }
+
+        [Fact]
+        public void CancelledRequestIsATaskError()
+        {
+            var viewModel = new LoginViewModel();
+            Task failedTask = null;
+            viewModel.TaskError += (sender, task) => failedTask = task;
+            var cancelled = Task.FromCanceled<PracticesResponse>(new CancellationToken(true));
+
+            Assert.False(viewModel.ValidateTask(cancelled));
+            Assert.Same(cancelled, failedTask);
         }
     }
 }

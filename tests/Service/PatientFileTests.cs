@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Security;
 using VALVIVEX.Norroza.M1.Mobile.ClientModel;
 using VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels;
@@ -8,6 +9,20 @@ using Xunit;
 
 namespace VALVIVEX.Norroza.M1.Mobile.Tests.Service
 {
+    /// <summary>The eService's data service, handing the related physicians over without their specialities (null).</summary>
+    public class WithoutSpecialities : DispatchProxy
+    {
+        internal IDataService Service;
+
+        protected override object Invoke(MethodInfo method, object[] args)
+        {
+            var result = method.Invoke(Service, args);
+            foreach (var physician in (result as EmployeeRelationsResponse)?.EmployeeRelations ?? new EmployeeInfo[0])
+                physician.MedicalSpecialities = null;
+            return result;
+        }
+    }
+
     [Collection("EService")]
     public class PatientFileTests
     {
@@ -155,6 +170,49 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.Service
             picker.TypeInternal = entry.TypeInternal;
             Assert.Equal(forFindings, picker.TextModules.Select(x => x.Code));
             Assert.Equal("RR | mmHg, Puls | /min.", picker.TextModules.Single(x => x.Code == "rr").Text);
+        }
+
+        [Fact]
+        public void AnOpenedEntryIsUnchangedUntilEdited()
+        {
+            var session = new Session(fixture);
+            session.OpenPatient(1001);
+            var stored = OpenDay(session, DateTime.Today).PatientFileEntries.Single(x => x.Id == 90002);
+            var entry = session.Init(new PatientFileEntryViewModel());
+
+            AwaitDateLoads(entry, () => entry.SetCurrentEntry(stored));
+
+            Assert.Equal((1L, 1L, 5001L), (entry.SelectedPhysician.Id, entry.SelectedSpeciality.Id, entry.SelectedBillingCertificate.Id));
+            Assert.False(entry.PersistRequired);
+        }
+
+        [Fact]
+        public void PhysiciansWithoutSpecialitiesAreOffered()
+        {
+            var session = new Session(fixture);
+            session.OpenPatient(1004);
+            var service = DispatchProxy.Create<IDataService, WithoutSpecialities>();
+            ((WithoutSpecialities)(object)service).Service = session.Proxy;
+            var entry = new PatientFileEntryViewModel();
+            entry.Initialize(session.Connection, service, session.Context);
+
+            AwaitDateLoads(entry, () => entry.CreateNewEntry("TXT", session.Context.Now));
+
+            Assert.Equal(new[] { "Brandt", "Hartmann" }, entry.RelatedPhysicians.Select(x => x.Surname));
+            Assert.Empty(entry.MedicalSpecialities);
+        }
+
+        [Fact]
+        public void YearsOfTheFileDataAfterClear()
+        {
+            var data = new PatientFileData();
+            data.Add(new PatientFileEntry { EffectiveDate = new DateTime(2015, 1, 1) });
+            data.Add(new PatientFileEntry { EffectiveDate = new DateTime(2024, 1, 1) });
+
+            data.Clear();
+            data.Add(new PatientFileEntry { EffectiveDate = new DateTime(2020, 3, 1) });
+
+            Assert.Equal((2020, 2020), (data.MinYear, data.MaxYear));
         }
     }
 }

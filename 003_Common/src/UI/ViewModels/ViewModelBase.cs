@@ -198,13 +198,13 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
         /// <returns></returns>
         public virtual bool ValidateTask(Task task, bool throwEvent = true)
         {
-            if (task.IsFaulted == true && throwEvent == true)
+            if ((task.IsFaulted == true || task.IsCanceled == true) && throwEvent == true)
             {
                 OnTaskError(task);
             }
 
             // Return: (if task is true)
-            return !task.IsFaulted;
+            return !task.IsFaulted && !task.IsCanceled;
         }
 
         /// <summary>
@@ -220,7 +220,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
         /// <returns></returns>
         public virtual bool ValidateTask<T>(Task<T> task, bool throwEvent = true) where T : IResponse
         {
-            if (task.IsFaulted == true)
+            if (task.IsFaulted == true || task.IsCanceled == true)
             {
                 if (throwEvent == true)
                     OnTaskError(task);

@@ -36,6 +36,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.ClientModel
         public void Clear()
         {
             dict.Clear();
+            MinYear = 0;
+            MaxYear = 0;
         }
         public void Add(PatientFileEntry entry)
         {

@@ -388,7 +388,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
 
         private void SelectSpecialityFromEntry()
         {
-            SelectedSpeciality = SelectedPhysician != null ? CurrentEntry.MedicalSpecialityId != null ? SelectedPhysician.MedicalSpecialities.Where(x => x.Id == CurrentEntry.MedicalSpecialityId).FirstOrDefault() : MedicalSpecialities.FirstOrDefault() : null;
+            SelectedSpeciality = SelectedPhysician != null ? CurrentEntry.MedicalSpecialityId != null ? MedicalSpecialities.Where(x => x.Id == CurrentEntry.MedicalSpecialityId).FirstOrDefault() : MedicalSpecialities.FirstOrDefault() : null;
         }
 
         private void LoadRelatedPhysicians()
@@ -408,10 +408,12 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
                             task.Result.EmployeeRelations = task.Result.EmployeeRelations.OrderBy(x => x.Surname).ToArray();
                             foreach (var relation in task.Result.EmployeeRelations)
                             {
-                                relation.MedicalSpecialities = relation.MedicalSpecialities.OrderBy(x => x.Name).ToArray();
+                                relation.MedicalSpecialities = (relation.MedicalSpecialities ?? new MedicalSpeciality[] {}).OrderBy(x => x.Name).ToArray();
                             }
                             RelatedPhysicians = task.Result.EmployeeRelations;
+                            var persistRequired = PersistRequired;
                             SetRelatedPhysicianFromEntry();
+                            PersistRequired = persistRequired;
                         }
                         OnLoadRelatedPhysiciansCompleted(failed, task.IsFaulted ? null : task.Result);
                     }
@@ -445,7 +447,9 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
                         if (!failed)
                         {
                             BillingCertificates = task.Result.BillingCertificates;
+                            var persistRequired = PersistRequired;
                             SetBillingCertificateFromEntry();
+                            PersistRequired = persistRequired;
                         }
                         OnLoadBillingCertificatesCompleted(failed, task.IsFaulted ? null : task.Result);
                     }
