@@ -42,7 +42,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Tools
                 throw new IndexOutOfRangeException("Parameter: quarter. This value must be between 1 and 4");
 
             int month=quarter*3;
-            var days = CultureInfo.CurrentCulture.Calendar.GetDaysInMonth(year, month, CultureInfo.CurrentCulture.Calendar.GetEra(new DateTime(year, month, 1)));
+            var days = DateTime.DaysInMonth(year, month);
             start = new DateTime(year, (month - 2), 1);
             end = new DateTime(year, month, days);
         }

@@ -435,7 +435,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Formatting
                     {
                         index++;
                         int age = Age(dayOfBirth.Value);
-                        string append = age > 1 ? GetLocalizedString(StringType.Years) : GetLocalizedString(StringType.Year);
+                        string append = age != 1 ? GetLocalizedString(StringType.Years) : GetLocalizedString(StringType.Year);
                         if (nameExists || lastNameExists)
                         {
                             sTemplate += ", {" + index + "} " + append;
@@ -484,7 +484,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Formatting
                     {
                         sexExists = true;
                         ++index;
-                        if (nameExists || lastNameExists)
+                        if (format == PersonFormat.Short && (nameExists || lastNameExists))
                         {
                             sTemplate += ", {" + index + "}";
                         }
@@ -500,8 +500,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Formatting
                     {
                         index++;
                         int age = Age(dayOfBirth.Value);
-                        string append = age > 1 ? GetLocalizedString(StringType.Years) : GetLocalizedString(StringType.Year);
-                        if (nameExists || lastNameExists || sexExists)
+                        string append = age != 1 ? GetLocalizedString(StringType.Years) : GetLocalizedString(StringType.Year);
+                        if ((format == PersonFormat.Short && (nameExists || lastNameExists)) || sexExists)
                         {
                             sTemplate += ", {" + index + "}, {" + ++index + "} " + append;
                         }
