@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using Android.App;
 using Android.Graphics;
+using Android.Views;
 using Android.Widget;
 using EServiceProxy;
 using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo;
@@ -17,7 +18,20 @@ using Device = Android.Host.Device;
 
 namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 {
-	/// <summary>The rules the screens rest on: the appointment list's search, the patient file's rows, the image cache, the connection string.</summary>
+	/// <summary>The rules the screens rest on: the appointment list's search, the patient file's rows, the image cache, the connection string, the state of a menu item.</summary>
+	/// <summary>A host screen with the patient-file entry's menu, whose text-modules item has no icon.</summary>
+	public class MenuHostActivity : HostActivity
+	{
+		public IMenu Menu { get; private set; }
+
+		public override bool OnCreateOptionsMenu(IMenu menu)
+		{
+			MenuInflater.Inflate(Resource.Menu.patientFileEntryMenu, menu);
+			Menu = menu;
+			return true;
+		}
+	}
+
 	[Collection("EService")]
 	public class ScreenRuleTests : IDisposable
 	{
@@ -114,6 +128,18 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 			connection.OpenSession();
 
 			Assert.NotEmpty(connection.SessionKey);
+		}
+
+		[Fact]
+		public void MenuItemWithoutAnIconIsDisabled()
+		{
+			HostActivity.Start();
+			var host = Device.Launch<MenuHostActivity>();
+
+			Device.RunOnMainThread(() => host.Menu.FindItem(Resource.Id.boot_menu_item_text_modules).SetMenuItemState(false));
+
+			Assert.Empty(Device.Crashes);
+			Assert.Contains("boot_menu_item_text_modules \"Textbausteine\" (disabled)", Device.Screen());
 		}
 	}
 }

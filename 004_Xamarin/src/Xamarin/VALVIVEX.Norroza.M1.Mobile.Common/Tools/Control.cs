@@ -423,7 +423,10 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools
 
 			item.SetEnabled(enabled);
 
-			item.Icon.Alpha = enabled ? 255 : 130;
+			if (item.Icon != null)
+			{
+				item.Icon.Alpha = enabled ? 255 : 130;
+			}
 		}
 	}
 }

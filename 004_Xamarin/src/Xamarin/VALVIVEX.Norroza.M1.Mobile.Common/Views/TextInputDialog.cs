@@ -72,6 +72,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools
 		public override Dialog OnCreateDialog(Bundle savedInstanceState)
 		{
 			RetainInstance = true;
+			this.context = this.Activity;
 
 			AlertDialog.Builder builder = null;
 

@@ -130,7 +130,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools
 
 		private static AlertDialog CreateAlertDialog(Activity context, int? themeResource, int? layoutResId, string title, string message, string[] items, EventHandler<DialogClickEventArgs> handler)
 		{
-			return CreateAlertDialog(context, themeResource, layoutResId, title, new SpannableString(message), items, handler);
+			return CreateAlertDialog(context, themeResource, layoutResId, title, message == null ? null : new SpannableString(message), items, handler);
 		}
 
 		private static AlertDialog CreateAlertDialog(Activity context, AlertDialog.Builder builder)

@@ -26,7 +26,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools
 				int pos2 = pos + highlightText.Length;
 
 				spanableText.SetSpan(new BackgroundColorSpan(hightlightColor), pos, pos2, SpanTypes.ExclusiveExclusive);
-				pos = pos2 + 1;
+				pos = pos2;
 				if (pos >= text.Length) break;
 			}
 
