@@ -19,7 +19,7 @@
 #   3. converts out/.../R.java into the C# class `Resource` (namespace VALVIVEX.Norroza.M1.Mobile, const int ids),
 #      mapping lowercased file names back to the case of the file (Resource.Layout.Fragment_PatientDetail).
 #      Class names as in Xamarin: anim -> Animation, animator -> Animator, attr -> Attribute, dimen -> Dimension,
-#      bool -> Boolean, ...; R.anim is also written as `Anim`, because 001_MobileAndroid uses Resource.Anim.*
+#      bool -> Boolean, ...; R.anim is also written as `Anim`, because App/TorvaRo uses Resource.Anim.*
 #      (and 004_Xamarin uses Resource.Animation.*). Styleables and empty classes are left out.
 #
 # Environment: NAMESPACE (default VALVIVEX.Norroza.M1.Mobile), FRAMEWORK_RES (default: found with dpkg -L),
