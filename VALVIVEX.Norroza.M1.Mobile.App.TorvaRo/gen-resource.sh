@@ -20,7 +20,7 @@
 #      mapping lowercased file names back to the case of the file (Resource.Layout.Fragment_PatientDetail).
 #      Class names as in Xamarin: anim -> Animation, animator -> Animator, attr -> Attribute, dimen -> Dimension,
 #      bool -> Boolean, ...; R.anim is also written as `Anim`, because App/TorvaRo uses Resource.Anim.*
-#      (and 004_Xamarin uses Resource.Animation.*). Styleables and empty classes are left out.
+#      (and Common/Android uses Resource.Animation.*). Styleables and empty classes are left out.
 #
 # Environment: NAMESPACE (default VALVIVEX.Norroza.M1.Mobile), FRAMEWORK_RES (default: found with dpkg -L),
 #              KEEP_TMP=1 keeps the temp dir (its path is printed).
