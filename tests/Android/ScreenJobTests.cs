@@ -302,7 +302,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.OnDevice
 		public void InfoTabsShowTheirPagesOneAtATime()
 		{
 			DeviceSteps.LogInToMainScreen(fixture);
-			Device.RunOnMainThread(() => ((MainActivity)Device.CurrentActivity).SupportFragmentManager.BeginTransaction().Replace(Resource.Id.contentFrame, new InfoFragment2()).Commit());
+			Device.RunOnMainThread(() => ((MainActivity)Device.CurrentActivity).SupportFragmentManager.BeginTransaction().Replace(Resource.Id.contentFrame, new InfoTabsFragment()).Commit());
 			Device.WaitIdle();
 
 			Device.Tab(1);

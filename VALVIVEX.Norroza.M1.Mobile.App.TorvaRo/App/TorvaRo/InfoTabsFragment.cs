@@ -25,7 +25,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
     /// INFO ACTIVITY
     /// </summary>
     [Activity(Label = "InfoActivity")]
-    public class InfoFragment2 : FragmentBase , Android.Support.V7.App.ActionBar.ITabListener
+    public class InfoTabsFragment : FragmentBase , Android.Support.V7.App.ActionBar.ITabListener
     {
         private string HELP_FRAGMENT = "HELP_FRAGMENT";
         private string SERVICE_FRAGMENT = "SERVICE_FRAGMENT";
