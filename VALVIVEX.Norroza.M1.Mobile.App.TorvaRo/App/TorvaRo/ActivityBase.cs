@@ -242,7 +242,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             base.OnUserInteraction();
 
             RestartTimeoutTimer(
-                GlobalContext.CurrentContext.GetPreference<int>(this, OptionsActivity.PREFERENCE_KEY__LOGIN_TIMEOUT, GlobalContext.CurrentContext.DefaultLoginTimoutMinutes, true)
+                GlobalContext.CurrentContext.GetPreference<int>(this, OptionsActivity.PREFERENCE_KEY__LOGIN_TIMEOUT, GlobalContext.CurrentContext.DefaultLoginTimeoutMinutes, true)
                 * 60000, // minutes to milliseconds
                 TimerCallback);
         }

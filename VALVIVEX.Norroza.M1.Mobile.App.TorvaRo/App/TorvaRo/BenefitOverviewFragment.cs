@@ -44,7 +44,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             series.YAxis.BindingProperty = "Count";
         }
 
-        private class BenfitSum
+        private class BenefitSum
         {
             public DateTime Date { get; set; }
             public int Count { get; set; }
@@ -151,7 +151,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                 var benefitsResponse = task.Result.response;
                 var start = task.Result.start;
                 var end = task.Result.end;
-                var group = new List<BenfitSum>();
+                var group = new List<BenefitSum>();
                 var listviewitems = new List<ListViewItem2>();
                 var benefits = benefitsResponse.Benefits.Where((x) => {
                     if (x.F5000.HasValue) {
@@ -176,7 +176,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                         if (!int.TryParse(x.F5005,out i)) i = 1;
                         return i;
                     }).Sum();
-                    group.Add(new BenfitSum() {
+                    group.Add(new BenefitSum() {
                         Count = sum,
                         Date = date.Key
                     });
@@ -352,7 +352,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
     public class ChartView : View {
         public List<IChartSeries> Series { get; set; }
-        Color _chartBrackgroundColor = Color.Transparent;
+        Color _chartBackgroundColor = Color.Transparent;
         public ChartView(Android.Content.Context ctx) : base(ctx) {
             Series = new List<IChartSeries>();
         }
@@ -368,12 +368,12 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             Series = new List<IChartSeries>();
         }
 
-        public Color ChartBrackgroundColor {
+        public Color ChartBackgroundColor {
             get {
-                return _chartBrackgroundColor;
+                return _chartBackgroundColor;
             }
             set {
-                _chartBrackgroundColor = value;
+                _chartBackgroundColor = value;
             }
         }
 
@@ -477,8 +477,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             var d = 1 - zoom;
             bounds.Inset((int)(((double)bounds.Width()) * d) / 2, (int)(((double)bounds.Height()) * d) / 2);
 
-            if (ChartBrackgroundColor != Color.Transparent) {
-                var bgPaint = new Paint() { Color = ChartBrackgroundColor };
+            if (ChartBackgroundColor != Color.Transparent) {
+                var bgPaint = new Paint() { Color = ChartBackgroundColor };
                 bgPaint.SetStyle(Paint.Style.Fill);
                 canvas.DrawRect(bounds, bgPaint);
             }

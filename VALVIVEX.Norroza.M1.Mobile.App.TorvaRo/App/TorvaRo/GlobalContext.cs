@@ -69,7 +69,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
         private IPatientData _currentPatient = new PatientData();
         private RssItem _selectedNews;
-        private int _defaultLoginTimoutMinutes = 30;
+        private int _defaultLoginTimeoutMinutes = 30;
         private PatientDetailFragment _patientDetailFragment;
 
         private GlobalContext()
@@ -156,10 +156,10 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
         public Type RecentFragmentType { get; set; }
 
-        public int DefaultLoginTimoutMinutes
+        public int DefaultLoginTimeoutMinutes
         {
-            get { return this._defaultLoginTimoutMinutes; }
-            set { this._defaultLoginTimoutMinutes = value; }
+            get { return this._defaultLoginTimeoutMinutes; }
+            set { this._defaultLoginTimeoutMinutes = value; }
         }
 
         /// <summary>
@@ -190,9 +190,9 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             return Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), filename);
         }
 
-        private string GetDatabasePath(string dabaseName)
+        private string GetDatabasePath(string databaseName)
         {
-            return Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), dabaseName);
+            return Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), databaseName);
         }
         private SQLiteConnection GetConfigDatabaseConnection()
         {

@@ -97,7 +97,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             }
             if (fileDoc != null)
             {
-                SaveRssDodumentAs(fileDoc, path);
+                SaveRssDocumentAs(fileDoc, path);
                 list.AddRange(fileDoc.Channel.Items);
             }
         }
@@ -196,7 +196,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             listViewAdapter.NotifyDataSetChanged();
             try
             {
-                SaveRssDodument(item.Channel.Document);
+                SaveRssDocument(item.Channel.Document);
             }
             catch (Exception ex)
             {
@@ -214,7 +214,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             }
         }
 
-        private void SaveRssDodument(RssDocument doc)
+        private void SaveRssDocument(RssDocument doc)
         {
             using (var fs = File.Create(doc.DocumentUri))
             {
@@ -222,7 +222,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             }
         }
 
-        private void SaveRssDodumentAs(RssDocument doc, string uri)
+        private void SaveRssDocumentAs(RssDocument doc, string uri)
         {
             using (var fs = File.Create(uri))
             {
@@ -295,7 +295,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                     }
                     foreach (var document in chkItems.Select(x => x.Channel.Document).Distinct())
                     {
-                        SaveRssDodument(document);
+                        SaveRssDocument(document);
                     }
 
                     listViewAdapter.Items = listViewAdapter.Items.Select(x => x as RssItem).Where(x => !x.Deleted);

@@ -76,7 +76,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 			}
 			else if (key == OptionsActivity.PREFERENCE_KEY__LOGIN_TIMEOUT)
 			{
-				var timeout = GlobalContext.CurrentContext.GetPreference(this, key, GlobalContext.CurrentContext.DefaultLoginTimoutMinutes, true);
+				var timeout = GlobalContext.CurrentContext.GetPreference(this, key, GlobalContext.CurrentContext.DefaultLoginTimeoutMinutes, true);
 			}
 			else if (key == PREFERENCE_KEY__USE_TEXT_MODULES)
 			{
