@@ -157,7 +157,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             displayDlg.Show(context.FragmentManager, null);
         }
 
-        public static void ShowTwoButtonDialog(Activity context, string title, string message, string positiveText, string negativeText, Action<AlertDialog> onPositve = null, Action<AlertDialog> onNegative = null)
+        public static void ShowTwoButtonDialog(Activity context, string title, string message, string positiveText, string negativeText, Action<AlertDialog> onPositive = null, Action<AlertDialog> onNegative = null)
         {
             if (positiveText == null)
             {
@@ -186,7 +186,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             dlg.SetButton((int)DialogButtonType.Positive, positiveText.ToUpper(),
                 (source, args) => { dlg.Dismiss();
 
-                    onPositve?.Invoke(dlg);
+                    onPositive?.Invoke(dlg);
                 });
 
 
@@ -195,7 +195,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             displayDlg.Show(context.FragmentManager, null);
         }
 
-        public static void ShowThreeButtonDialog(Activity context, string title, string message, string positiveText, string negativeText, string neutralText, Action<AlertDialog> onPositve = null, Action<AlertDialog> onNegative = null, Action<AlertDialog> onNeutral = null)
+        public static void ShowThreeButtonDialog(Activity context, string title, string message, string positiveText, string negativeText, string neutralText, Action<AlertDialog> onPositive = null, Action<AlertDialog> onNegative = null, Action<AlertDialog> onNeutral = null)
         {
             if (positiveText == null)
             {
@@ -236,7 +236,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                 (source, args) => {
                     dlg.Dismiss();
 
-                    onPositve?.Invoke(dlg);
+                    onPositive?.Invoke(dlg);
                 });
           
 

@@ -155,12 +155,12 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 			StartActivity(intent);
 		}
 
-		protected void ReplaceFragment(int containerView, Android.Support.V4.App.Fragment newFragement)
+		protected void ReplaceFragment(int containerView, Android.Support.V4.App.Fragment newFragment)
 		{
 			Task.Factory.StartNew(() =>
 			{
 				var transaction = Activity.SupportFragmentManager.BeginTransaction();
-				transaction.Replace(containerView, newFragement);
+				transaction.Replace(containerView, newFragment);
 				transaction.Commit();
 			});
 		}

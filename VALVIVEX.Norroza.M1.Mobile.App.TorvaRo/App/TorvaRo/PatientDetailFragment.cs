@@ -984,11 +984,11 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
                     if (patient.EMailAddresses != null && patient.EMailAddresses.Length > 0)
                     {
-                        ClientModel.EMailAddress emaiAddress = patient.EMailAddresses.OrderBy(x => x.OrderNr).First();
+                        ClientModel.EMailAddress emailAddress = patient.EMailAddresses.OrderBy(x => x.OrderNr).First();
 
-                        Control.SetText(textViewEmail, string.Format("{0}", emaiAddress.Address));
+                        Control.SetText(textViewEmail, string.Format("{0}", emailAddress.Address));
 
-                        if (!string.IsNullOrWhiteSpace(emaiAddress.Address))
+                        if (!string.IsNullOrWhiteSpace(emailAddress.Address))
                         {
                             symbolEMail.Clickable = true;
                             textViewEmail.Clickable = true;

@@ -225,13 +225,13 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             {
                 if (physician != null)
                 {
-                    var psysician = ViewModel.RelatedPhysicians.Where(x => x.Id == physician.Id).FirstOrDefault();
-                    if (psysician != null)
+                    var relatedPhysician = ViewModel.RelatedPhysicians.Where(x => x.Id == physician.Id).FirstOrDefault();
+                    if (relatedPhysician != null)
                     {
                         var adapter = physicianSpinner.Adapter as EmployeeSpinnerAdapter;
                         if (adapter != null)
                         {
-                            physicianSpinner.SetSelection(adapter.GetPostion(psysician));
+                            physicianSpinner.SetSelection(adapter.GetPostion(relatedPhysician));
                         }
                     }
                 }
