@@ -135,7 +135,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
         /// <param name="targetHeight">Höhe, in der das Bild im View erscheinen soll</param>
         public static void LoadImage(Activity context, ImageType type, long id, DateTime? lastUpdate,
                                     bool createThumbnail, ImageView view, Bitmap defaultImage,
-                                    int? targetWidth = null, int? targetHeight = null, bool animated = true, bool freeResources2 = false)
+                                    int? targetWidth = null, int? targetHeight = null, bool animated = true, bool freeResources = false)
         {
             ThreadParam threadParam = new ThreadParam
             {
@@ -147,7 +147,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                 TargetHeight = targetHeight,
                 TargetWidth = targetWidth,
                 Animated = animated,
-		        freeMemory = freeResources2
+		        freeMemory = freeResources
             };
             view.Tag = id; // der zuletzt angeforderte Patient gehört zum View
 
@@ -155,7 +155,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             {
                 lock (padlock)
                 {
-                    TimeSpan oneYear = new TimeSpan(365 * 10, 0, 0, 0);    // 10 Jahre
+                    TimeSpan tenYears = new TimeSpan(365 * 10, 0, 0, 0);    // 10 Jahre
 
                     string imageName = string.Empty;
 
@@ -214,7 +214,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                             {
                                 // erst Rohdaten speichern
                                 imageName = CreateImageName(param.Type, param.Id, false);
-                                GlobalContext.CurrentContext.PatientImageCache.AddOrUpdate(imageName, buffer, oneYear);
+                                GlobalContext.CurrentContext.PatientImageCache.AddOrUpdate(imageName, buffer, tenYears);
 
                                 bmp = GraphicsHelper.DecodeRawImage(buffer, w, h);
                                 if (bmp != null)
@@ -222,7 +222,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                                     var roundBitmap = GraphicsHelper.CreateCircleShape(bmp, r, context.Resources.GetColor(Resource.Color.patientportrait_border));
                                     
                                     imageName = CreateImageName(param.Type, param.Id, true);
-                                    GlobalContext.CurrentContext.PatientImageCache.AddOrUpdate(imageName, roundBitmap, oneYear);
+                                    GlobalContext.CurrentContext.PatientImageCache.AddOrUpdate(imageName, roundBitmap, tenYears);
 
                                     if (createThumbnail)
                                     {
