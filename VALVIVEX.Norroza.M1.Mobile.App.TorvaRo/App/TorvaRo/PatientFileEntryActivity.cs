@@ -47,16 +47,16 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
         public static void NavigateTo(Context context)
         {
-            var tmp = new Intent(context, typeof(PatientFileEntryActivity));
-            context.StartActivity(tmp);
+            var intent = new Intent(context, typeof(PatientFileEntryActivity));
+            context.StartActivity(intent);
         }
 
         public static void NavigateTo(Context context, DateTime effectiveDate, PatientFileType type)
         {
-            var tmp = new Intent(context, typeof(PatientFileEntryActivity));
-            tmp.PutExtra("typeInternal", type.TypeInternal);
-            tmp.PutExtra("effectiveDate", effectiveDate.ToISOString());
-            context.StartActivity(tmp);
+            var intent = new Intent(context, typeof(PatientFileEntryActivity));
+            intent.PutExtra("typeInternal", type.TypeInternal);
+            intent.PutExtra("effectiveDate", effectiveDate.ToISOString());
+            context.StartActivity(intent);
         }
 
         /// <summary>
@@ -69,14 +69,14 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
         /// <param name="attachmentData"></param>
         public static void NavigateTo(Context context, DateTime effectiveDate, string attachmentMimeType, string attachmentFileName, byte[] attachmentData)
         {
-            var tmp = new Intent(context, typeof(PatientFileEntryActivity));
-            tmp.PutExtra("typeInternal", "DAT");
-            tmp.PutExtra("effectiveDate", effectiveDate.ToISOString());
-            tmp.PutExtra("data", attachmentData);
-            tmp.PutExtra("dataName", attachmentFileName);
-            tmp.PutExtra("mimeType", attachmentMimeType);
+            var intent = new Intent(context, typeof(PatientFileEntryActivity));
+            intent.PutExtra("typeInternal", "DAT");
+            intent.PutExtra("effectiveDate", effectiveDate.ToISOString());
+            intent.PutExtra("data", attachmentData);
+            intent.PutExtra("dataName", attachmentFileName);
+            intent.PutExtra("mimeType", attachmentMimeType);
 
-            context.StartActivity(tmp);
+            context.StartActivity(intent);
         }
 
         protected override void OnCreate(Bundle bundle)
@@ -755,13 +755,13 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
         private void NavigateToParent(bool newEntryAdded)
         {
-            var entered = typeof(PatientDetailsActivity);
+            var parentType = typeof(PatientDetailsActivity);
             if (DeviceHelper.IsLandscape(this) && DeviceHelper.IsTablet(this))
             {
-                entered = typeof(MainActivity);
+                parentType = typeof(MainActivity);
             }
             PatientFileActivity.NavigateTo(this, newEntryAdded, ViewModel.PatientId,
-                                            ViewModel.PracticeId, ViewModel.Context.ConfigurationId, ViewModel.SelectedDate, entered);
+                                            ViewModel.PracticeId, ViewModel.Context.ConfigurationId, ViewModel.SelectedDate, parentType);
         }
 
         #region ISharedPreferenceChangeListener Implementation

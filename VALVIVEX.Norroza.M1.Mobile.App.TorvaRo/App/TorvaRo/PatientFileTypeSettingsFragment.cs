@@ -80,7 +80,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 					if (checkedItems != null && checkedItems.Length > 0)
 					{
 						var result = new List<PatientFileType>(adapter.Items.Cast<PatientFileType>());
-						var position0 = result[position];
+						var typeAtPosition = result[position];
 
 						result.RemoveAll(type =>
 						{
@@ -94,7 +94,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 							{ i.Visible = true; }
 						);
 
-						var index = result.IndexOf(position0);
+						var index = result.IndexOf(typeAtPosition);
 
 						result.InsertRange(index, checkedItems);
 
