@@ -32,7 +32,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 			SupportActionBar.SetTitle(Resource.String.main_menu_options);
 
 			var optionsFragment = new OptionsFragment();
-			SupportFragmentManager.BeginTransaction().Replace(Resource.Id.optionsFragment, (Android.Support.V4.App.Fragment)optionsFragment).Commit();
+			SupportFragmentManager.BeginTransaction().Replace(Resource.Id.optionsFragment, optionsFragment).Commit();
 		}
 
 		protected override void OnPostCreate(Bundle savedInstanceState)

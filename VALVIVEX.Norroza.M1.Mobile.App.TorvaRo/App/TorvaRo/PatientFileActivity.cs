@@ -297,7 +297,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
             bool hasErrorOccured = false;
 
 
-            if ((int)resultCode != (int)Result.Ok)
+            if (resultCode != Result.Ok)
             {
                 hasErrorOccured = true;
             }
@@ -312,7 +312,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                 return;
             }
 
-            if (requestCode == GlobalContext.REQUEST_CODE_PATIENT_FILE_IMAGE && (int)resultCode == (int)Result.Ok)
+            if (requestCode == GlobalContext.REQUEST_CODE_PATIENT_FILE_IMAGE && resultCode == Result.Ok)
             {
                 //Try to get the image from the file returned from ActionImageCapture
                 var file = imageFile;
@@ -426,7 +426,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
         private void PatientFileTypeList_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
             var adapter = patientFileTypeList.Adapter as PatientFileTypeListViewAdapter;
-            var patientFileType = (PatientFileType)adapter[e.Position];
+            var patientFileType = adapter[e.Position];
 
             if (cardViewTypes.Visibility == ViewStates.Visible)
             {
@@ -568,7 +568,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
                 var adapter = patientFileList.Adapter as PatientFileListViewAdapter;
 
-                var selectedEntry = adapter[info.Position] as PatientFileEntry;
+                var selectedEntry = adapter[info.Position];
 
                 viewModel.SelectedEntry = selectedEntry;
 
