@@ -593,22 +593,3 @@ namespace Android.Util
 		}
 	}
 }
-
-namespace Android.Bluetooth
-{
-	/// <summary>android.bluetooth.BluetoothAdapter (the namespace is imported; no member is called).</summary>
-	public sealed class BluetoothAdapter : Java.Lang.Object
-	{
-		private BluetoothAdapter()
-		{
-		}
-	}
-}
-
-namespace Android.Locations
-{
-	/// <summary>android.location.Location (the namespace is imported; no member is called).</summary>
-	public class Location : Java.Lang.Object
-	{
-	}
-}

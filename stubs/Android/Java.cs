@@ -546,11 +546,3 @@ namespace Java.Util
 		}
 	}
 }
-
-namespace Java.Security.Acl
-{
-	/// <summary>java.security.acl.Acl (the namespace is imported; no member is called).</summary>
-	public interface IAcl : Android.Runtime.IJavaObject
-	{
-	}
-}

@@ -1455,18 +1455,6 @@ namespace Android.Support.V4.View
 	}
 }
 
-namespace Android.Support.V4.Widget
-{
-	/// <summary>android.support.v4.widget.DrawerLayout (the namespace is imported; no member is called).</summary>
-	public class DrawerLayout : ViewGroup
-	{
-		public DrawerLayout(Context context)
-			: base(context)
-		{
-		}
-	}
-}
-
 namespace Android.Support.V7.App
 {
 	using Android.Support.V4.App;

@@ -3,8 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 
-using Java.Security.Acl;
-
 using Android.Content;
 using Android.App;
 using Android.Util;

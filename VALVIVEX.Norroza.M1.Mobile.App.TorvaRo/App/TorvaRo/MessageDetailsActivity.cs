@@ -10,7 +10,6 @@ using Android.Content.PM;
 
 using Android.Graphics.Drawables;
 
-using Android.Support.V4.Widget;
 using Android.Support.V4.App;
 using Android.Support.V7.App;
 

@@ -16,7 +16,6 @@ using VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Text;
-using Android.Bluetooth;
 using VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Helper;
 using Android.Support.V4.Content.Res;
 

@@ -15,7 +15,6 @@ using Android.App;
 using Java.Lang;
 using System.Threading.Tasks;
 using Android.Graphics;
-using Android.Locations;
 
 namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 {
