@@ -231,7 +231,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                         var adapter = physicianSpinner.Adapter as EmployeeSpinnerAdapter;
                         if (adapter != null)
                         {
-                            physicianSpinner.SetSelection(adapter.GetPostion(psysician));
+                            physicianSpinner.SetSelection(adapter.GetPosition(psysician));
                         }
                     }
                 }
@@ -266,7 +266,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                         var adapter = medicalSpecialitiesSpinner.Adapter as MedicalSpecialitiesSpinnerAdapter;
                         if (adapter != null)
                         {
-                            medicalSpecialitiesSpinner.SetSelection(adapter.GetPostion(specialty));
+                            medicalSpecialitiesSpinner.SetSelection(adapter.GetPosition(specialty));
                         }
                     }
                 }
@@ -338,7 +338,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                     var getBillCert = certificates.Where(x => x.Id == ViewModel.SelectedBillingCertificate.Id).FirstOrDefault();
                     if (getBillCert != null)
                     {
-                        billingCertSpinner.SetSelection(adapter.GetPostion(getBillCert), false);
+                        billingCertSpinner.SetSelection(adapter.GetPosition(getBillCert), false);
                         ViewModel.SelectedBillingCertificate = getBillCert;
                     }
                 }

@@ -31,7 +31,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 			this._items = items;
 		}
 
-		public int GetPostion(T item)
+		public int GetPosition(T item)
 		{
 			return _items.ToList().FindIndex(x => GetId(x) == GetId(item));
 		}
