@@ -187,7 +187,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
         private ItemFilter _filter;
         private Activity context;
 		private Color textColor;
-		private Color invisbleColor;
+		private Color invisibleColor;
 		List<PatientFileType> checkedItems = new List<PatientFileType>();
 
 		public PatientFileTypeListViewAdapter(Activity context, IEnumerable<PatientFileType> items, bool showCheckBox, bool showVisibility)
@@ -202,7 +202,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
             _filter = new ItemFilter(this);
 
 			textColor = context.Resources.GetColor(Resource.Color.dark_text_color);
-			invisbleColor = context.Resources.GetColor(Resource.Color.grey);
+			invisibleColor = context.Resources.GetColor(Resource.Color.grey);
 		}
 
 		public override void NotifyDataSetChanged()
@@ -273,7 +273,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
                     image.Click -= symbolViewVisible_Click;
                     image.Click += symbolViewVisible_Click;
 
-					Color color = item.Visible ? textColor : invisbleColor;
+					Color color = item.Visible ? textColor : invisibleColor;
 					image.SetTextColor(color);
 				}
 				else
@@ -301,7 +301,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 			{
 				PatientFileType item = ((View)sender).Tag.ToNetObject<PatientFileType>();
 				item.Visible = !item.Visible;
-				Color color = item.Visible ? textColor : invisbleColor;
+				Color color = item.Visible ? textColor : invisibleColor;
 				((SymbolView)sender).SetTextColor(color);
 			}
 		}
@@ -371,11 +371,11 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 			normalTextColor = context.Resources.GetColor(Resource.Color.dark_text_color);
 			selectedTextColor = context.Resources.GetColor(Resource.Color.white);
 
-			timer = new System.Threading.Timer(TimerCalback);
+			timer = new System.Threading.Timer(TimerCallback);
 			timer.Change(60000, 60000);
 		}
 
-		void TimerCalback(object state)
+		void TimerCallback(object state)
 		{
 			this.NotifyDataSetChanged();
 		}

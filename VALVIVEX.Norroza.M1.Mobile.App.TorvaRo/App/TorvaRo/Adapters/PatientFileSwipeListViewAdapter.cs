@@ -23,7 +23,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 		ItemFilter _filter;
 		Activity context;
 		Color textColor;
-		Color invisbleColor;
+		Color invisibleColor;
 
 		bool _showCheckBox;
 		public bool ShowCheckBox
@@ -62,7 +62,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 			_filteredItems = items;
 			_filter = new ItemFilter(this);
 			textColor = context.Resources.GetColor(Resource.Color.colorBase);
-			invisbleColor = context.Resources.GetColor(Resource.Color.colorInfo);
+			invisibleColor = context.Resources.GetColor(Resource.Color.colorInfo);
 		}
 
 		public override void NotifyDataSetChanged()

@@ -82,8 +82,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
             {
                 if (defaultBitmap == null)
                 {
-                    float smallthPersonImageDimension= DeviceHelper.GetDimension(context, ComplexUnitType.Dip, 40);
-                    defaultBitmap = GraphicsHelper.CreateCircleShape(BitmapFactory.DecodeResource(context.Resources, Resource.Drawable.ic_default_contact), smallthPersonImageDimension, context.Resources.GetColor(Resource.Color.primaryColor));
+                    float smallPersonImageDimension= DeviceHelper.GetDimension(context, ComplexUnitType.Dip, 40);
+                    defaultBitmap = GraphicsHelper.CreateCircleShape(BitmapFactory.DecodeResource(context.Resources, Resource.Drawable.ic_default_contact), smallPersonImageDimension, context.Resources.GetColor(Resource.Color.primaryColor));
                 }
                 image.SetImageBitmap(defaultBitmap);
             }

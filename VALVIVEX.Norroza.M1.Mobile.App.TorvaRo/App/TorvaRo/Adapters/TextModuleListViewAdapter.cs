@@ -18,7 +18,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 		ItemFilter _filter;
 		Activity context;
 		Color textColor;
-		Color invisbleColor;
+		Color invisibleColor;
 		Color highlightColor;
 
 		bool _showCheckBox;
@@ -51,7 +51,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 			_filter = new ItemFilter(this);
 
 			textColor = context.Resources.GetColor(Resource.Color.colorBase);
-			invisbleColor = context.Resources.GetColor(Resource.Color.colorInfo);
+			invisibleColor = context.Resources.GetColor(Resource.Color.colorInfo);
 			highlightColor = context.Resources.GetColor(Resource.Color.colorBasicList3);
 		}
 
