@@ -94,7 +94,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 			if (view == null)
 				view = context.LayoutInflater.Inflate(Resource.Layout.listPatientFileRow, null);
 			TextView txtTime = view.FindViewById<TextView>(Resource.Id.txtHour);
-			TextView txtEstablishment = view.FindViewById<TextView>(Resource.Id.txtBillingCertificate);
+			TextView txtBillingCertificate = view.FindViewById<TextView>(Resource.Id.txtBillingCertificate);
 			TextView txtAuthor = view.FindViewById<TextView>(Resource.Id.txtAuthor);
 			TextView txtType = view.FindViewById<TextView>(Resource.Id.txtType);
 			TextView txtInfo = view.FindViewById<TextView>(Resource.Id.txtInfoMedical);
@@ -133,7 +133,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 			}
 
 			Control.SetText(txtTime, item.EffectiveDate.TimeOfDay.ToString(@"hh\:mm"));
-			Control.SetText(txtEstablishment, "{0}", item.BillingCertificate);
+			Control.SetText(txtBillingCertificate, "{0}", item.BillingCertificate);
 			Control.SetText(txtMedicalSpeciality, "{0}", item.MedicalSpeciality);
 			Control.SetText(txtAuthor, "{0}/{1}", item.Author, item.Physician);
 			Control.SetText(txtType, "{0}", item.TypeName);
