@@ -310,7 +310,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 		{
 			if (sender is CheckBox)
 			{
-				PatientFileType item = ((View)((CheckBox)sender)).Tag.ToNetObject<PatientFileType>();
+				PatientFileType item = ((CheckBox)sender).Tag.ToNetObject<PatientFileType>();
 				bool contains = checkedItems.Contains(item);
 				if (contains && !e.IsChecked)
 				{

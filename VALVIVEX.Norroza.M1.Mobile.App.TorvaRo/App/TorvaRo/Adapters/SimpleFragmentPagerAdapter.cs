@@ -41,7 +41,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
         /// <param name="position">Position.</param>
         public override Android.Support.V4.App.Fragment GetItem(int position)
         {
-            return ((FragementPagerInfo)Fragments[position]).Fragement;
+            return Fragments[position].Fragement;
         }
 
         /// <summary>
