@@ -152,7 +152,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                 var start = task.Result.start;
                 var end = task.Result.end;
                 var group = new List<BenfitSum>();
-                var listviewitems = new List<ListViewItem2>();
+                var listviewitems = new List<PlainListViewItem>();
                 var benefits = benefitsResponse.Benefits.Where((x) => {
                     if (x.F5000.HasValue) {
                         return true;

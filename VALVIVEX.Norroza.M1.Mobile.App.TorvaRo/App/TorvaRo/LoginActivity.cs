@@ -104,24 +104,24 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
 
 				if (ViewModel.Establishments != null)
 				{
-					listViewEstablishments.Adapter = new SimpleListViewAdapter2(this, ViewModel.Establishments.Select(x => new ListViewItem2() { Label = x.Name, Tag = x }));
+					listViewEstablishments.Adapter = new PlainListViewAdapter(this, ViewModel.Establishments.Select(x => new PlainListViewItem() { Label = x.Name, Tag = x }));
 				}
 			});
 		}
 
 		private void ListViewEstablishments_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
 		{
-			ViewModel.SelectedEstablishment = (Practice)((SimpleListViewAdapter2)listViewEstablishments.Adapter)[e.Position].Tag;
+			ViewModel.SelectedEstablishment = (Practice)((PlainListViewAdapter)listViewEstablishments.Adapter)[e.Position].Tag;
 
 			if (ViewModel.UserConfigurations != null)
 			{
-				listViewConfigurations.Adapter = new SimpleListViewAdapter2(this, ViewModel.UserConfigurations.Select(x => new ListViewItem2() { Label = x.Name, Tag = x }));
+				listViewConfigurations.Adapter = new PlainListViewAdapter(this, ViewModel.UserConfigurations.Select(x => new PlainListViewItem() { Label = x.Name, Tag = x }));
 			}
 		}
 
 		private void ListViewConfigurations_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
 		{
-			ViewModel.ConfigurationId = ((UserConfigurationInfo)((SimpleListViewAdapter2)listViewConfigurations.Adapter)[e.Position].Tag).Id;
+			ViewModel.ConfigurationId = ((UserConfigurationInfo)((PlainListViewAdapter)listViewConfigurations.Adapter)[e.Position].Tag).Id;
 			ViewModel.LoadConfiguration();
 		}
 

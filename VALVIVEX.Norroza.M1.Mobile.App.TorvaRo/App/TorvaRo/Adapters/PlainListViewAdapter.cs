@@ -13,16 +13,16 @@ using VALVIVEX.Norroza.M1.Mobile.ClientModel;
 
 namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
 {
-    public class ListViewItem2 : ListViewItem
+    public class PlainListViewItem : ListViewItem
     {
         public string RightText { get; set; }
 
-        public ListViewItem2()
+        public PlainListViewItem()
         {
         }
     }
 
-    public class SimpleListViewAdapter2 : BaseAdapter<ListViewItem2>, IFilterable, ISearchableItemAdapter
+    public class PlainListViewAdapter : BaseAdapter<PlainListViewItem>, IFilterable, ISearchableItemAdapter
     {
         private IEnumerable<ISearchableItem> _filteredItems;
         private IEnumerable<ISearchableItem> _items;
@@ -53,7 +53,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
         private Color normalTextColor;
         private Color selectedTextColor;
 
-        public SimpleListViewAdapter2(Activity context, IEnumerable<ListViewItem2> items) : base()
+        public PlainListViewAdapter(Activity context, IEnumerable<PlainListViewItem> items) : base()
         {
             this.context = context;
             _items = items;
@@ -74,9 +74,9 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
             return position;
         }
 
-        public override ListViewItem2 this[int position]
+        public override PlainListViewItem this[int position]
         {
-            get { return (ListViewItem2)FilteredItems.ElementAt(position); }
+            get { return (PlainListViewItem)FilteredItems.ElementAt(position); }
         }
 
         public override int Count
@@ -102,7 +102,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo.Adapters
             TextView textViewLeft = view.FindViewById<TextView>(Resource.Id.textViewLeft);
             TextView textViewRight = view.FindViewById<TextView>(Resource.Id.textViewRight);
 
-            ListViewItem2 item = (ListViewItem2)FilteredItems.ElementAt(position);
+            PlainListViewItem item = (PlainListViewItem)FilteredItems.ElementAt(position);
 
             if (textViewLeft != null)
             {
