@@ -230,7 +230,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                         var adapter = physicianSpinner.Adapter as EmployeeSpinnerAdapter;
                         if (adapter != null)
                         {
-                            physicianSpinner.SetSelection(adapter.GetPostion(relatedPhysician));
+                            physicianSpinner.SetSelection(adapter.GetPosition(relatedPhysician));
                         }
                     }
                 }
@@ -265,7 +265,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                         var adapter = medicalSpecialitiesSpinner.Adapter as MedicalSpecialitiesSpinnerAdapter;
                         if (adapter != null)
                         {
-                            medicalSpecialitiesSpinner.SetSelection(adapter.GetPostion(specialty));
+                            medicalSpecialitiesSpinner.SetSelection(adapter.GetPosition(specialty));
                         }
                     }
                 }
@@ -337,7 +337,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                     var getBillCert = certificates.Where(x => x.Id == ViewModel.SelectedBillingCertificate.Id).FirstOrDefault();
                     if (getBillCert != null)
                     {
-                        billingCertSpinner.SetSelection(adapter.GetPostion(getBillCert), false);
+                        billingCertSpinner.SetSelection(adapter.GetPosition(getBillCert), false);
                         ViewModel.SelectedBillingCertificate = getBillCert;
                     }
                 }
