@@ -55,7 +55,7 @@ U = Unknown
 All other values will be treated as ""Unknown""")]
         [Changelog(2)]
         [JsonProperty(PropertyName = "TYPE", Required = Required.AllowNull)]
-        public PhoneNumberTyp Type { get; set; }
+        public PhoneNumberType Type { get; set; }
 
         [ElementDocumentation("A description for the number.",
             Remarks = @"The description can be used to define the kind of the number, e.g. ""Home"", ""Office"" or ""Private"". But it can be also any other describing text.")]

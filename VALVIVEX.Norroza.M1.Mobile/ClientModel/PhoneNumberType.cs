@@ -1,6 +1,6 @@
 namespace VALVIVEX.Norroza.M1.Mobile.ClientModel
 {
-    public enum PhoneNumberTyp
+    public enum PhoneNumberType
     {
         Phone = 0,
         Fax = 1,

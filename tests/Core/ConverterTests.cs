@@ -66,7 +66,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Tests.Core
             Assert.Equal(InsuranceCardReadMode.EGK, p.ReadModeInsuranceCard);
             var address = Assert.Single(p.Addresses);
             Assert.Equal(("Hauptstraße", "5", "10115", "Berlin", 1L), (address.Street, address.Number, address.ZipCode, address.City, address.OrderNr.Value));
-            Assert.Equal(new[] { PhoneNumberTyp.Phone, PhoneNumberTyp.Cellphone, PhoneNumberTyp.Fax }, p.PhoneNumbers.Select(x => x.Type));
+            Assert.Equal(new[] { PhoneNumberType.Phone, PhoneNumberType.Cellphone, PhoneNumberType.Fax }, p.PhoneNumbers.Select(x => x.Type));
             Assert.Equal(("+49", "30", "123456", "privat"), (p.PhoneNumbers[0].CountryCode, p.PhoneNumbers[0].AreaCode, p.PhoneNumbers[0].Code, p.PhoneNumbers[0].Description));
             var mail = Assert.Single(p.EMailAddresses);
             Assert.Equal("anna@example.org", mail.Address);

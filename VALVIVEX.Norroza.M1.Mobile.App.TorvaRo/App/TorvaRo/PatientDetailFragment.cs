@@ -906,16 +906,16 @@ namespace VALVIVEX.Norroza.M1.Mobile.App.TorvaRo
                                                 string phoneTypeText = string.Empty;
                                                 switch (phoneNumber.Type)
                                                 {
-                                                    case PhoneNumberTyp.Phone:
+                                                    case PhoneNumberType.Phone:
                                                         phoneTypeText = Formatter.GetLocalizedString(StringType.Phone).ToUpperFirst();
                                                         break;
-                                                    case PhoneNumberTyp.Fax:
+                                                    case PhoneNumberType.Fax:
                                                         phoneTypeText = Formatter.GetLocalizedString(StringType.Fax).ToUpperFirst();
                                                         break;
-                                                    case PhoneNumberTyp.Cellphone:
+                                                    case PhoneNumberType.Cellphone:
                                                         phoneTypeText = Formatter.GetLocalizedString(StringType.Cellphone).ToUpperFirst();
                                                         break;
-                                                    case PhoneNumberTyp.Modem:
+                                                    case PhoneNumberType.Modem:
                                                         phoneTypeText = Formatter.GetLocalizedString(StringType.Modem).ToUpperFirst();
                                                         break;
                                                     default:

@@ -818,30 +818,30 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                 AreaCode = jobject.Value<string>("AREACODE"),
                 Code = jobject.Value<string>("CODE"),
                 CountryCode = jobject.Value<string>("COUNTRYCODE"),
-                Type = PhoneNumberTyp.Unknown,
+                Type = PhoneNumberType.Unknown,
                 Description = jobject.Value<string>("DESCRIPTION"),
                 OrderNr = jobject.Value<long?>("ORDERNR")
             };
             string tempStr = jobject.Value<string>("TYPE");
             if (string.Compare(tempStr, "p", StringComparison.OrdinalIgnoreCase) == 0)
             {
-                result.Type = PhoneNumberTyp.Phone;
+                result.Type = PhoneNumberType.Phone;
             }
             else if (string.Compare(tempStr, "f", StringComparison.OrdinalIgnoreCase) == 0)
             {
-                result.Type = PhoneNumberTyp.Fax;
+                result.Type = PhoneNumberType.Fax;
             }
             else if (string.Compare(tempStr, "c", StringComparison.OrdinalIgnoreCase) == 0)
             {
-                result.Type = PhoneNumberTyp.Cellphone;
+                result.Type = PhoneNumberType.Cellphone;
             }
             else if (string.Compare(tempStr, "m", StringComparison.OrdinalIgnoreCase) == 0)
             {
-                result.Type = PhoneNumberTyp.Modem;
+                result.Type = PhoneNumberType.Modem;
             }
             else
             {
-                result.Type = PhoneNumberTyp.Unknown;
+                result.Type = PhoneNumberType.Unknown;
             }
             return result;
         }//end JsonToPhoneNumber
