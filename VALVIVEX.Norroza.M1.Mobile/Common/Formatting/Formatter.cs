@@ -205,23 +205,23 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Formatting
         public static string FormatMinutes(double minutes, out int convertedValue, out MinuteFormat convertedFormat)
         {
             string unit = string.Empty;
-            int seconds = (int)Math.Round(minutes, 0);
+            int totalMinutes = (int)Math.Round(minutes, 0);
             int value = 0;
             convertedFormat = MinuteFormat.Minute;
-            convertedValue = seconds;
+            convertedValue = totalMinutes;
 
-            int quotientDays = seconds / (60 * 24);
+            int quotientDays = totalMinutes / (60 * 24);
             if (quotientDays == 0)
             {
-                int quotientHours = seconds / 60;
+                int quotientHours = totalMinutes / 60;
                 if (quotientHours == 0)
                 {
-                    value = seconds % 60;
+                    value = totalMinutes % 60;
                     unit = GetLocalizedString(StringType.MinutesShort);
                 }
                 else
                 {
-                    value = seconds / 60;
+                    value = totalMinutes / 60;
                     unit = GetLocalizedString(StringType.HoursShort);
                     convertedFormat = MinuteFormat.Hour;
                 }
