@@ -587,8 +587,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Formatting
             StringBuilder desc = new StringBuilder();
             List<object> args = new List<object>();
             int index = -1;
-            bool countryCodeExists = false;
-            bool areaCodeExists = false;
+            bool lastReadDateExists = false;
+            bool cardTypeExists = false;
             bool dmpExists = false;
 
             // Last read date
@@ -597,28 +597,28 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Formatting
                 ++index;
                 desc.Append(GenerateFormatItem(index));
                 args.Add(lastReadDate);
-                countryCodeExists = true;
+                lastReadDateExists = true;
             }
 
             // Card type
             if (!string.IsNullOrWhiteSpace(cardType))
             {
                 index++;
-                if (countryCodeExists)
+                if (lastReadDateExists)
                 {
                     desc.Append(", ");
                 }
 
                 desc.Append(GenerateFormatItem(index));
                 args.Add(cardType);
-                areaCodeExists = true;
+                cardTypeExists = true;
             }
 
             // Dmp
             if (!string.IsNullOrWhiteSpace(dmp))
             {
                 index++;
-                if (areaCodeExists || countryCodeExists)
+                if (cardTypeExists || lastReadDateExists)
                 {
                     desc.Append(", ");
                 }
@@ -632,7 +632,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Formatting
             if (!string.IsNullOrWhiteSpace(personGroup))
             {
                 index++;
-                if (areaCodeExists || countryCodeExists || dmpExists)
+                if (cardTypeExists || lastReadDateExists || dmpExists)
                 {
                     desc.Append(", ");
                 }
