@@ -6,12 +6,12 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.UI.ViewModels
     {
         public static DateTime Substract(DateTime source, Period timespan)
         {
-            var year = -1 * Convert.ToInt32(((long)timespan & 0x00FFFF0000000000) >> 40);
-            var month = -1 * Convert.ToInt32(((long)timespan & 0x000000FF00000000) >> 32);
-            var day = -1 * Convert.ToInt32(((long)timespan & 0x00000000FF000000) >> 24);
-            var hour = -1 * Convert.ToInt32(((long)timespan & 0x0000000000FF0000) >> 16);
-            var minute = -1 * Convert.ToInt32(((long)timespan & 0x000000000000FF00) >> 8);
-            var second = -1 * Convert.ToInt32(((long)timespan & 0x00000000000000FF));
+            var year = -1 * Convert.ToInt32(((long)timespan & (long)PeriodFilter.Year) >> 40);
+            var month = -1 * Convert.ToInt32(((long)timespan & (long)PeriodFilter.Month) >> 32);
+            var day = -1 * Convert.ToInt32(((long)timespan & (long)PeriodFilter.Day) >> 24);
+            var hour = -1 * Convert.ToInt32(((long)timespan & (long)PeriodFilter.Hour) >> 16);
+            var minute = -1 * Convert.ToInt32(((long)timespan & (long)PeriodFilter.Minute) >> 8);
+            var second = -1 * Convert.ToInt32(((long)timespan & (long)PeriodFilter.Second));
 
             var result = source;
             result = result.AddYears(year);
