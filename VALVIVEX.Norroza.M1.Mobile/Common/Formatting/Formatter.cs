@@ -205,23 +205,23 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Formatting
         public static string FormatMinutes(double minutes, out int convertedValue, out MinuteFormat convertedFormat)
         {
             string unit = string.Empty;
-            int seconds = (int)Math.Round(minutes, 0);
+            int totalMinutes = (int)Math.Round(minutes, 0);
             int value = 0;
             convertedFormat = MinuteFormat.Minute;
-            convertedValue = seconds;
+            convertedValue = totalMinutes;
 
-            int quotientDays = seconds / (60 * 24);
+            int quotientDays = totalMinutes / (60 * 24);
             if (quotientDays == 0)
             {
-                int quotientHours = seconds / 60;
+                int quotientHours = totalMinutes / 60;
                 if (quotientHours == 0)
                 {
-                    value = seconds % 60;
+                    value = totalMinutes % 60;
                     unit = GetLocalizedString(StringType.MinutesShort);
                 }
                 else
                 {
-                    value = seconds / 60;
+                    value = totalMinutes / 60;
                     unit = GetLocalizedString(StringType.HoursShort);
                     convertedFormat = MinuteFormat.Hour;
                 }
@@ -587,8 +587,8 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Formatting
             StringBuilder desc = new StringBuilder();
             List<object> args = new List<object>();
             int index = -1;
-            bool countryCodeExists = false;
-            bool areaCodeExists = false;
+            bool lastReadDateExists = false;
+            bool cardTypeExists = false;
             bool dmpExists = false;
 
             // Last read date
@@ -597,28 +597,28 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Formatting
                 ++index;
                 desc.Append(GenerateFormatItem(index));
                 args.Add(lastReadDate);
-                countryCodeExists = true;
+                lastReadDateExists = true;
             }
 
             // Card type
             if (!string.IsNullOrWhiteSpace(cardType))
             {
                 index++;
-                if (countryCodeExists)
+                if (lastReadDateExists)
                 {
                     desc.Append(", ");
                 }
 
                 desc.Append(GenerateFormatItem(index));
                 args.Add(cardType);
-                areaCodeExists = true;
+                cardTypeExists = true;
             }
 
             // Dmp
             if (!string.IsNullOrWhiteSpace(dmp))
             {
                 index++;
-                if (areaCodeExists || countryCodeExists)
+                if (cardTypeExists || lastReadDateExists)
                 {
                     desc.Append(", ");
                 }
@@ -632,7 +632,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Formatting
             if (!string.IsNullOrWhiteSpace(personGroup))
             {
                 index++;
-                if (areaCodeExists || countryCodeExists || dmpExists)
+                if (cardTypeExists || lastReadDateExists || dmpExists)
                 {
                     desc.Append(", ");
                 }
