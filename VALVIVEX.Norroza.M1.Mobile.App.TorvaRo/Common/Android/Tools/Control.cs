@@ -72,12 +72,12 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools
 		/// <param name="textView">The control.</param>
 		/// <param name="text">The initial text value.</param>
 		/// <param name="highlightText">The text value that should be highlighted.</param>
-		/// <param name="hightlightColor">The highlight color.</param>
-		public static void SetHighlightText(TextView textView, string text, string highlightText, Color hightlightColor)
+		/// <param name="highlightColor">The highlight color.</param>
+		public static void SetHighlightText(TextView textView, string text, string highlightText, Color highlightColor)
 		{
 			if (textView != null)
 			{
-				textView.SetText(Text.CreateHighlightText(text, highlightText, hightlightColor), TextView.BufferType.Spannable);
+				textView.SetText(Text.CreateHighlightText(text, highlightText, highlightColor), TextView.BufferType.Spannable);
 			}
 		}
 
@@ -183,11 +183,11 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools
 		/// <param name="message">The message.</param>
 		/// <param name="buttons">The buttons.</param>
 		/// <returns>The message dialog fragment.</returns>
-		public static MessageDialog ShowMessage(FragmentManager fragmentManager, int themeResource, string title, string message, MessageDialog.Buttons buttons, bool singleIntance)
+		public static MessageDialog ShowMessage(FragmentManager fragmentManager, int themeResource, string title, string message, MessageDialog.Buttons buttons, bool singleInstance)
 		{
 			var dialog = new MessageDialog(themeResource)
 			{
-				SingleInstance = singleIntance,
+				SingleInstance = singleInstance,
 				MessageButtons = buttons,
 				Title = title,
 				Message = message + System.Environment.NewLine

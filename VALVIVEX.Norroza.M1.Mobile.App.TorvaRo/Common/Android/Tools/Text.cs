@@ -7,7 +7,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools
 {
 	public abstract class Text
 	{
-		public static Java.Lang.ICharSequence CreateHighlightText(string text, string highlightText, Color hightlightColor)
+		public static Java.Lang.ICharSequence CreateHighlightText(string text, string highlightText, Color highlightColor)
 		{
 			if (String.IsNullOrWhiteSpace(text))
 			{
@@ -18,19 +18,19 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools
 				return new SpannableString(text);
 			}
 
-			SpannableString spanableText = new SpannableString(text);
+			SpannableString spannableText = new SpannableString(text);
 
 			int pos = 0;
 			while ((pos = text.IndexOf(highlightText, pos, StringComparison.OrdinalIgnoreCase)) >= 0)
 			{
 				int pos2 = pos + highlightText.Length;
 
-				spanableText.SetSpan(new BackgroundColorSpan(hightlightColor), pos, pos2, SpanTypes.ExclusiveExclusive);
+				spannableText.SetSpan(new BackgroundColorSpan(highlightColor), pos, pos2, SpanTypes.ExclusiveExclusive);
 				pos = pos2;
 				if (pos >= text.Length) break;
 			}
 
-			return spanableText;
+			return spannableText;
 		}
 	}
 }
