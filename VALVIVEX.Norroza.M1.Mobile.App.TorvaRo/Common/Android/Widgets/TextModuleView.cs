@@ -75,7 +75,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Widgets
 			{
 				this._selectionPattern = value;
 				this.selectionExpression = new Regex(this.SelectionPattern);
-				this.selectionExpressionUserForInput = new Regex(this.SelectionPattern + @"\s$");
+				this.selectionExpressionUsedForInput = new Regex(this.SelectionPattern + @"\s$");
 			}
 		}
 
@@ -105,7 +105,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Widgets
 
 		private Regex selectionExpression;
 
-		private Regex selectionExpressionUserForInput;
+		private Regex selectionExpressionUsedForInput;
 
 		private Regex editExpression;
 
@@ -233,7 +233,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Widgets
 
 			if (this.TextModulesEnabled)
 			{
-				var matches = this.selectionExpressionUserForInput.Matches(before);
+				var matches = this.selectionExpressionUsedForInput.Matches(before);
 
 				if (matches.Count > 0)
 				{
