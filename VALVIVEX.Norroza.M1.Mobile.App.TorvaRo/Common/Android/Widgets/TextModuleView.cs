@@ -389,10 +389,9 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Widgets
 								.ToArray();
 
 							var spannableText = new MyClickableSpan(view: view, caption: originalSelectionPlaceholder, modules: moduleList);
-							var temp = originalSelectionPlaceholder;
 
-							spannable.Replace(start, end, temp);
-							spannable.SetSpan(spannableText, start, start + temp.Length, SpanTypes.ExclusiveExclusive);
+							spannable.Replace(start, end, originalSelectionPlaceholder);
+							spannable.SetSpan(spannableText, start, start + originalSelectionPlaceholder.Length, SpanTypes.ExclusiveExclusive);
 
 							if (prefix != null)
 							{
@@ -422,10 +421,9 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Widgets
 					var start = match.Index;
 					var end = match.Index + match.Length;
 					var spannableText = new MyClickableSpan(view: view, caption: originalEditPlaceholder);
-					var temp = originalEditPlaceholder;
 
-					spannable.Replace(start, end, temp);
-					spannable.SetSpan(spannableText, start, start + temp.Length, SpanTypes.ExclusiveExclusive);
+					spannable.Replace(start, end, originalEditPlaceholder);
+					spannable.SetSpan(spannableText, start, start + originalEditPlaceholder.Length, SpanTypes.ExclusiveExclusive);
 
 					if (prefix != null)
 					{
