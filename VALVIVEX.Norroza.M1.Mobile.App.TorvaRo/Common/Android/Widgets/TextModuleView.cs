@@ -378,20 +378,20 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Widgets
 						var end = selectionMatch.Index + selectionMatch.Length;
 						var code = selectionMatch.Value.Substring(1, selectionMatch.Value.Length - 1).ToLower();
 						var modules = "";
-						var selectionPlaceholder = "";
+						var replacement = "";
 
-						if (view.replacements.TryGetValue(code, out selectionPlaceholder))
+						if (view.replacements.TryGetValue(code, out replacement))
 						{
-							var moduleList = selectionPlaceholder
+							var moduleList = replacement
 								.Split(',')
 								.Select(s => s.Trim())
 								.Where(s => s != string.Empty)
 								.ToArray();
 
-							var spannableText = new MyClickableSpan(view: view, caption: originalSelectionPlaceholder, modules: moduleList);
+							var clickableSpan = new MyClickableSpan(view: view, caption: originalSelectionPlaceholder, modules: moduleList);
 
 							spannable.Replace(start, end, originalSelectionPlaceholder);
-							spannable.SetSpan(spannableText, start, start + originalSelectionPlaceholder.Length, SpanTypes.ExclusiveExclusive);
+							spannable.SetSpan(clickableSpan, start, start + originalSelectionPlaceholder.Length, SpanTypes.ExclusiveExclusive);
 
 							if (prefix != null)
 							{
@@ -420,10 +420,10 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Widgets
 				{
 					var start = match.Index;
 					var end = match.Index + match.Length;
-					var spannableText = new MyClickableSpan(view: view, caption: originalEditPlaceholder);
+					var clickableSpan = new MyClickableSpan(view: view, caption: originalEditPlaceholder);
 
 					spannable.Replace(start, end, originalEditPlaceholder);
-					spannable.SetSpan(spannableText, start, start + originalEditPlaceholder.Length, SpanTypes.ExclusiveExclusive);
+					spannable.SetSpan(clickableSpan, start, start + originalEditPlaceholder.Length, SpanTypes.ExclusiveExclusive);
 
 					if (prefix != null)
 					{
