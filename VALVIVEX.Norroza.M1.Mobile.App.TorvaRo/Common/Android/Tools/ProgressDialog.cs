@@ -121,12 +121,12 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools
 		/// <returns>The alert dialog.</returns>
 		private static AlertDialog CreateProgressDialog(Activity context, int themeResource, string title, MessageDialog.Buttons buttons, bool singleInstance)
 		{
-			var builder = new global::Android.App.ProgressDialog(context, themeResource);
+			var dialog = new global::Android.App.ProgressDialog(context, themeResource);
 
-			builder.SetTitle(title);
-			builder.SetProgressStyle(global::Android.App.ProgressDialogStyle.Spinner);
+			dialog.SetTitle(title);
+			dialog.SetProgressStyle(global::Android.App.ProgressDialogStyle.Spinner);
 
-			return builder;
+			return dialog;
 		}
 
 		/// <summary>
@@ -140,11 +140,11 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools
 		/// <returns>The alert dialog.</returns>
 		private static AlertDialog CreateProgressDialog(Activity context, int themeResource, string title, global::Android.Text.ISpanned message, MessageDialog.Buttons buttons, bool singleInstance)
 		{
-			var builder = CreateProgressDialog(context, themeResource, title, buttons, singleInstance);
+			var dialog = CreateProgressDialog(context, themeResource, title, buttons, singleInstance);
 
-			builder.SetMessage(message);
+			dialog.SetMessage(message);
 
-			return builder;
+			return dialog;
 		}
 
 		/// <summary>
@@ -158,11 +158,11 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Tools
 		/// <returns>The alert dialog.</returns>
 		private static AlertDialog CreateProgressDialog(Activity context, int themeResource, string title, string message, MessageDialog.Buttons buttons, bool singleInstance)
 		{
-			var builder = CreateProgressDialog(context, themeResource, title, buttons, singleInstance);
+			var dialog = CreateProgressDialog(context, themeResource, title, buttons, singleInstance);
 
-			builder.SetMessage(message);
+			dialog.SetMessage(message);
 
-			return builder;
+			return dialog;
 		}
 
 		public override void OnDismiss(IDialogInterface dialog)
