@@ -75,7 +75,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Widgets
 			{
 				this._selectionPattern = value;
 				this.selectionExpression = new Regex(this.SelectionPattern);
-				this.selectionExpressionUserForInput = new Regex(this.SelectionPattern + @"\s$");
+				this.selectionExpressionUsedForInput = new Regex(this.SelectionPattern + @"\s$");
 			}
 		}
 
@@ -105,7 +105,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Widgets
 
 		private Regex selectionExpression;
 
-		private Regex selectionExpressionUserForInput;
+		private Regex selectionExpressionUsedForInput;
 
 		private Regex editExpression;
 
@@ -233,7 +233,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Widgets
 
 			if (this.TextModulesEnabled)
 			{
-				var matches = this.selectionExpressionUserForInput.Matches(before);
+				var matches = this.selectionExpressionUsedForInput.Matches(before);
 
 				if (matches.Count > 0)
 				{
@@ -378,21 +378,20 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Widgets
 						var end = selectionMatch.Index + selectionMatch.Length;
 						var code = selectionMatch.Value.Substring(1, selectionMatch.Value.Length - 1).ToLower();
 						var modules = "";
-						var selectionPlaceholder = "";
+						var replacement = "";
 
-						if (view.replacements.TryGetValue(code, out selectionPlaceholder))
+						if (view.replacements.TryGetValue(code, out replacement))
 						{
-							var moduleList = selectionPlaceholder
+							var moduleList = replacement
 								.Split(',')
 								.Select(s => s.Trim())
 								.Where(s => s != string.Empty)
 								.ToArray();
 
-							var spannableText = new MyClickableSpan(view: view, caption: originalSelectionPlaceholder, modules: moduleList);
-							var temp = originalSelectionPlaceholder;
+							var clickableSpan = new MyClickableSpan(view: view, caption: originalSelectionPlaceholder, modules: moduleList);
 
-							spannable.Replace(start, end, temp);
-							spannable.SetSpan(spannableText, start, start + temp.Length, SpanTypes.ExclusiveExclusive);
+							spannable.Replace(start, end, originalSelectionPlaceholder);
+							spannable.SetSpan(clickableSpan, start, start + originalSelectionPlaceholder.Length, SpanTypes.ExclusiveExclusive);
 
 							if (prefix != null)
 							{
@@ -421,11 +420,10 @@ namespace VALVIVEX.Norroza.M1.Mobile.Common.Android.Widgets
 				{
 					var start = match.Index;
 					var end = match.Index + match.Length;
-					var spannableText = new MyClickableSpan(view: view, caption: originalEditPlaceholder);
-					var temp = originalEditPlaceholder;
+					var clickableSpan = new MyClickableSpan(view: view, caption: originalEditPlaceholder);
 
-					spannable.Replace(start, end, temp);
-					spannable.SetSpan(spannableText, start, start + temp.Length, SpanTypes.ExclusiveExclusive);
+					spannable.Replace(start, end, originalEditPlaceholder);
+					spannable.SetSpan(clickableSpan, start, start + originalEditPlaceholder.Length, SpanTypes.ExclusiveExclusive);
 
 					if (prefix != null)
 					{
