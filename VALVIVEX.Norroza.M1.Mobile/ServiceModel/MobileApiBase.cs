@@ -139,7 +139,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel
                 return;
             }
             request.PARAMETER[JsonRequest.PARAM_USERNAME] = credentials.User;
-            request.PARAMETER[JsonRequest.PARAM_PASSWROD] = credentials.Password;
+            request.PARAMETER[JsonRequest.PARAM_PASSWORD] = credentials.Password;
             request.PARAMETER[JsonRequest.PARAM_DEVICEID] = credentials.DeviceId;
         }
     }

@@ -11,7 +11,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
         public const string EXECMODE_DEL = "DEL";
 
         public const string PARAM_USERNAME = "Username";
-        public const string PARAM_PASSWROD = "Password";
+        public const string PARAM_PASSWORD = "Password";
         public const string PARAM_DATE_FROM = "Datefrom";
         public const string PARAM_DATE_TO = "Dateto";
         public const string PARAM_PRACTICE_ID = "PracticeId";
