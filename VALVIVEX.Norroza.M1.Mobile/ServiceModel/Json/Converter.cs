@@ -705,35 +705,35 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                 {
                     return (PatientInfoResponse)response;
                 }
-                JObject jobjectDate = null;
+                JObject jobjectData = null;
                 JToken tempToken = null;
                 if (tempJObject.TryGetValue("PATIENT", out tempToken))
                 {
-                    jobjectDate = tempToken as JObject;
+                    jobjectData = tempToken as JObject;
                 }
                 else
                 {
-                    jobjectDate = tempJObject;
+                    jobjectData = tempJObject;
                 }
-                if (jobjectDate == null)
+                if (jobjectData == null)
                 {
                     return (PatientInfoResponse)response;
                 }
                 PatientInfo patientInfo = new PatientInfo();
-                patientInfo.Id = jobjectDate.Value<long>("ID");
-                patientInfo.EntityId = jobjectDate.Value<long>("ENTITYID");
-                patientInfo.DateOfBirth = DeserializeDateTimeN(jobjectDate, "DATEOFBIRTH", serverTimeZone);
-                patientInfo.Forename = jobjectDate.Value<string>("FORENAME");
-                patientInfo.InsuranceCompany = jobjectDate.Value<string>("INSURANCECOMPANY");
-                patientInfo.InsuranceNr = jobjectDate.Value<string>("INSURANCENR");
-                patientInfo.Sex = ParseSex(jobjectDate.Value<string>("SEX"));
-                patientInfo.Surname = jobjectDate.Value<string>("SURNAME");
-                patientInfo.PatientImageUpdate = DeserializeDateTimeN(jobjectDate, "IMAGEUPDATE", serverTimeZone);
-                patientInfo.Title = jobjectDate.Value<string>("TITLE");
-                patientInfo.Affix = jobjectDate.Value<string>("AFFIX");
-                patientInfo.GlobalIdentifier = jobjectDate.Value<string>("GLOBAL_ID");
+                patientInfo.Id = jobjectData.Value<long>("ID");
+                patientInfo.EntityId = jobjectData.Value<long>("ENTITYID");
+                patientInfo.DateOfBirth = DeserializeDateTimeN(jobjectData, "DATEOFBIRTH", serverTimeZone);
+                patientInfo.Forename = jobjectData.Value<string>("FORENAME");
+                patientInfo.InsuranceCompany = jobjectData.Value<string>("INSURANCECOMPANY");
+                patientInfo.InsuranceNr = jobjectData.Value<string>("INSURANCENR");
+                patientInfo.Sex = ParseSex(jobjectData.Value<string>("SEX"));
+                patientInfo.Surname = jobjectData.Value<string>("SURNAME");
+                patientInfo.PatientImageUpdate = DeserializeDateTimeN(jobjectData, "IMAGEUPDATE", serverTimeZone);
+                patientInfo.Title = jobjectData.Value<string>("TITLE");
+                patientInfo.Affix = jobjectData.Value<string>("AFFIX");
+                patientInfo.GlobalIdentifier = jobjectData.Value<string>("GLOBAL_ID");
                 ((PatientInfoResponse)response).Patient = patientInfo;
-                var addressesJArray = jobjectDate.Value<JArray>("ADDRESSES");
+                var addressesJArray = jobjectData.Value<JArray>("ADDRESSES");
                 List<Address> addresses = new List<Address>();
                 if (addressesJArray != null &&
                     addressesJArray.Count > 0)
@@ -745,7 +745,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                 }
                 patientInfo.Addresses = addresses.ToArray();
 
-                var phoneNumbersJArray = jobjectDate.Value<JArray>("PHONENUMBERS");
+                var phoneNumbersJArray = jobjectData.Value<JArray>("PHONENUMBERS");
                 List<PhoneNumber> phoneNumbers = new List<PhoneNumber>();
                 if (phoneNumbersJArray != null &&
                     phoneNumbersJArray.Count > 0)
@@ -757,7 +757,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                 }
                 patientInfo.PhoneNumbers = phoneNumbers.ToArray();
 
-                var emailJArray = jobjectDate.Value<JArray>("EMAILADDRESSES");
+                var emailJArray = jobjectData.Value<JArray>("EMAILADDRESSES");
                 List<EMailAddress> emails = new List<EMailAddress>();
                 if (emailJArray != null &&
                     emailJArray.Count > 0)
@@ -768,10 +768,10 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                     }
                 }
                 patientInfo.EMailAddresses = emails.ToArray();
-                patientInfo.ReadModeInsuranceCard = PatientInfo.GetReadModeInsuranceCardEnum(jobjectDate.Value<string>("READMODEIC"));
-                patientInfo.LastReadDateInsuranceCard = DeserializeDateTimeN(jobjectDate, "LASTREADDATEIC", serverTimeZone);
-                patientInfo.DmpFlagInsuranceCard = ParseDmpFlag(jobjectDate.Value<string>("DMPFLAGIC"));
-                patientInfo.SpecialPersonCategoryFlagInsuranceCard = ParseSpecialPersonCategoryFlag(jobjectDate.Value<string>("SPECIALPERSONCATEGORYFLAGIC"));
+                patientInfo.ReadModeInsuranceCard = PatientInfo.GetReadModeInsuranceCardEnum(jobjectData.Value<string>("READMODEIC"));
+                patientInfo.LastReadDateInsuranceCard = DeserializeDateTimeN(jobjectData, "LASTREADDATEIC", serverTimeZone);
+                patientInfo.DmpFlagInsuranceCard = ParseDmpFlag(jobjectData.Value<string>("DMPFLAGIC"));
+                patientInfo.SpecialPersonCategoryFlagInsuranceCard = ParseSpecialPersonCategoryFlag(jobjectData.Value<string>("SPECIALPERSONCATEGORYFLAGIC"));
             }
             return (PatientInfoResponse)response;
         }//end JsonToPatientInfoResponse
@@ -1568,7 +1568,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
             FillResponseFromJson(jobject, ref response);
             if (!response.ResponseInfo.Failed)
             {
-                List<PatientFileType> patienFileTypes = new List<PatientFileType>();
+                List<PatientFileType> patientFileTypes = new List<PatientFileType>();
                 JArray jarray = Response.ReadObject<JArray>(response.ResponseInfo.Data);
                 if (jarray == null)
                 {
@@ -1590,10 +1590,10 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                         pft.TypeName = token.Value<string>("TYPENAME");
                         pft.Visible = ParseBool(token.Value<string>("VISIBLE"));
                         pft.Documentation = ParseBool(token.Value<string>("DOCUMENTATION"));
-                        patienFileTypes.Add(pft);
+                        patientFileTypes.Add(pft);
                     }
                 }
-                ((PatientFileTypesResponse)response).PatientFileTypes = patienFileTypes.ToArray();
+                ((PatientFileTypesResponse)response).PatientFileTypes = patientFileTypes.ToArray();
             }
             return (PatientFileTypesResponse)response;
         }//end JsonToPatientFileTypesResponse
