@@ -369,8 +369,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                     {
                         base64ImgString = response.ResponseInfo.Data;
                     }
-                    var base64ImgBin = base64ImgString == null ? null : Convert.FromBase64String(base64ImgString);
-                    ((PatientImageResponse)response).Image = base64ImgBin;
+                    ((PatientImageResponse)response).Image = base64ImgString == null ? null : Convert.FromBase64String(base64ImgString);
                 }
             }
             return (PatientImageResponse)response;
@@ -636,7 +635,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
         private static RecallListItem JsonToRecallListItem(JObject jobject, TimeZoneInfo serverTimeZone)
         {
 
-            var result = new RecallListItem()
+            return new RecallListItem()
             {
                 Id = jobject.Value<long>("ID"),
                 Recall = DeserializeDateTimeN(jobject, "RECALL", serverTimeZone),//Serverzeit
@@ -649,8 +648,6 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                 RecallListId = jobject.Value<long>("RECALLLISTID"),
                 PatientImageUpdate = DeserializeDateTimeN(jobject, "IMAGEUPDATE", serverTimeZone),//Serverzeit
             };
-
-            return result;
         }
         /// <summary>
         /// Erstellt aus dem JObject ein spezifiziertes Response-Objekt.
@@ -1254,8 +1251,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                 {
                     return (EmployeeInfoResponse)response;
                 }
-                EmployeeInfo employeeInfo = JsonToEmployeeInfo(tempJObject, serverTimeZone);
-                ((EmployeeInfoResponse)response).EmployeeInfo = employeeInfo;
+                ((EmployeeInfoResponse)response).EmployeeInfo = JsonToEmployeeInfo(tempJObject, serverTimeZone);
             }
             return (EmployeeInfoResponse)response;
         }//end JsonToEmployeeInfoResponse
@@ -1327,8 +1323,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                     {
                         base64ImgString = response.ResponseInfo.Data;
                     }
-                    var base64ImgBin = base64ImgString == null ? null : Convert.FromBase64String(base64ImgString);
-                    ((UserImageResponse)response).Image = base64ImgBin;
+                    ((UserImageResponse)response).Image = base64ImgString == null ? null : Convert.FromBase64String(base64ImgString);
                 }
             }
             return (UserImageResponse)response;

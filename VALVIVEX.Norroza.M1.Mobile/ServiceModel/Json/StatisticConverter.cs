@@ -224,8 +224,7 @@ namespace VALVIVEX.Norroza.M1.Mobile.ServiceModel.Json
                 JObject responsedata = Response.ReadObject<JObject>(response.ResponseInfo.Data);
                 if (responsedata != null)
                 {
-                    var statisticData = JsonToStatisticData(Converter.GetJObjectSafe(responsedata, "STATISTICDATA"), serverTimeZone);
-                    ((StatisticDataResponse)response).StatisticData = statisticData;
+                    ((StatisticDataResponse)response).StatisticData = JsonToStatisticData(Converter.GetJObjectSafe(responsedata, "STATISTICDATA"), serverTimeZone);
                 }
             }
 
