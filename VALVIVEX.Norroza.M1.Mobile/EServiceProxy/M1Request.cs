@@ -3,14 +3,14 @@ namespace EServiceProxy
     using System.Collections.Generic;
     using Newtonsoft.Json;
 
-    public class M1Request2
+    public class M1Request
     {
         public const string EXECMODE_GET = "GET";
 
         public const string EXECMODE_SET = "SET";
         
         public const string PARAM_USERNAME = "Username";
-        public const string PARAM_PASSWROD = "Password";
+        public const string PARAM_PASSWORD = "Password";
         public const string PARAM_DATE_FROM = "Datefrom";
         public const string PARAM_DATE_TO = "Dateto";
 
@@ -38,12 +38,12 @@ namespace EServiceProxy
             return JsonConvert.SerializeObject(this);
         }
 
-        public M1Request2()
+        public M1Request()
         {
             PARAMETER = new Dictionary<string, object>();
         }
 
-        public M1Request2(string execmode, string method)
+        public M1Request(string execmode, string method)
             : this()
         {
             Execmode = execmode;
