@@ -143,11 +143,10 @@ namespace EServiceProxy
 			var generationParameters = new ECKeyGenerationParameters(new ECDomainParameters(ecParameters.Curve, ecParameters.G, ecParameters.N, ecParameters.H), random);
 			var generator = new ECKeyPairGenerator();
 			generator.Init(generationParameters);
-			var keyPair = generator.GenerateKeyPair();
-			return keyPair;
+			return generator.GenerateKeyPair();
 		}
 
-		private AsymmetricCipherKeyPair GenerateKeyPairZ1(ECPublicKeyParameters ecKeyParameters)
+		private AsymmetricCipherKeyPair GenerateKeyPair(ECPublicKeyParameters ecKeyParameters)
 		{
 			var keyPairGenerator = GeneratorUtilities.GetKeyPairGenerator("ECDH");
 			keyPairGenerator.Init(new ECKeyGenerationParameters(ecKeyParameters.Parameters, new SecureRandom()));
@@ -204,7 +203,7 @@ namespace EServiceProxy
 
 			encodingLength = (pubKeyParameter.Parameters.G.X.FieldSize + 7) / 8;
 
-			serviceKeyPair = this.GenerateKeyPairZ1(pubKeyParameter);
+			serviceKeyPair = this.GenerateKeyPair(pubKeyParameter);
 
 			var ecdhAgreement = new ECDHBasicAgreement();
 			ecdhAgreement.Init(serviceKeyPair.Private);
@@ -495,8 +494,8 @@ namespace EServiceProxy
 
 		public JObject SendCommand(string data)
 		{
-			string content0 = data == null ? "null" : data.ToString();
-			TraceLine("Service request: " + Environment.NewLine + content0);
+			string requestText = data == null ? "null" : data.ToString();
+			TraceLine("Service request: " + Environment.NewLine + requestText);
 
 			if (_sessionKey == null)
 				OpenSession();
@@ -535,8 +534,8 @@ namespace EServiceProxy
 				}
 			}
 
-			string content1 = eServiceResponse == null ? "null" : eServiceResponse.ToString();
-			TraceLine("Service response: " + Environment.NewLine + content1);
+			string responseText = eServiceResponse == null ? "null" : eServiceResponse.ToString();
+			TraceLine("Service response: " + Environment.NewLine + responseText);
 
 			return eServiceResponse;
 		}
