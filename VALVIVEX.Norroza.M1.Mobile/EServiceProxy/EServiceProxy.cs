@@ -439,8 +439,7 @@ namespace EServiceProxy
             request.PARAMETER["AppointmentListId"] = appointmentListId;
             request.PARAMETER["Datefrom"] = FormatDate(Time.ConvertTime(from, connection.ServerTimeZone, connection.OutgoingDateTimeHandling));
             request.PARAMETER["Dateto"] = FormatDate(Time.ConvertTime(to, connection.ServerTimeZone, connection.OutgoingDateTimeHandling));
-            var response = Converter.JsonToAppointmentListItemsResponse(connection.SendCommand(request.ToJSONString()), connection.ServerTimeZone);
-            return response;
+            return Converter.JsonToAppointmentListItemsResponse(connection.SendCommand(request.ToJSONString()), connection.ServerTimeZone);
         }
 
         [Changelog(1)]
