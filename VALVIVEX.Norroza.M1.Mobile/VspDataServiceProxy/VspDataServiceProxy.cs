@@ -76,7 +76,7 @@ namespace VspDataServiceProxy
             {
                 var exceptionResponse = new JObject();
                 exceptionResponse.Add(new JProperty("IsFaulted", true));
-                exceptionResponse.Add(new JProperty("Error", ((Exception)(t.Exception)).Message.ToString()));
+                exceptionResponse.Add(new JProperty("Error", t.Exception.Message.ToString()));
                 exceptionResponse.Add(new JProperty("DATA", null));
                 exceptionResponse.Add(new JProperty("DataType", null));
                 return exceptionResponse;
