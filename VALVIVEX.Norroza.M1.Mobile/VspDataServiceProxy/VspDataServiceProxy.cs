@@ -109,15 +109,15 @@ namespace VspDataServiceProxy
         public VspDataResponse GetVspData(string zipCode, string companySearchToken)
         {
             var requestResult = MakeRequestAsJson(10000, "http://servicepartners.example/de/_technical_4/servicepartner_xml_1.de.xml");
-            Response voidResponse = new VspDataResponse();
-            Converter.FillResponseFromJson(requestResult, ref voidResponse);
+            Response response = new VspDataResponse();
+            Converter.FillResponseFromJson(requestResult, ref response);
             var entryList = new List<VspData>();
             try
             {
-                if (!string.IsNullOrWhiteSpace(voidResponse.ResponseInfo.Data))
+                if (!string.IsNullOrWhiteSpace(response.ResponseInfo.Data))
                 {
                     foreach (var postalcodeElement in
-                            XDocument.Parse(voidResponse.ResponseInfo.Data)
+                            XDocument.Parse(response.ResponseInfo.Data)
                                 .Elements("servicepartner")
                                 .Elements("partner")
                                 .Elements()
@@ -151,12 +151,12 @@ namespace VspDataServiceProxy
             }
             catch (Exception ex)
             {
-                voidResponse.ResponseInfo.ErrorCode = ErrorCode.E500_Internal_Server_Error;
-                voidResponse.ResponseInfo.Error.InternalMessage = ex.Message;
+                response.ResponseInfo.ErrorCode = ErrorCode.E500_Internal_Server_Error;
+                response.ResponseInfo.Error.InternalMessage = ex.Message;
             }
 
-            ((VspDataResponse)voidResponse).VspData = Randomize(entryList).ToArray();
-            return (VspDataResponse)voidResponse;
+            ((VspDataResponse)response).VspData = Randomize(entryList).ToArray();
+            return (VspDataResponse)response;
         }
 
         private VspData GetVspDataFromPartnerElement(XElement partnerElement)
